@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Only holds a length value.
+/// </summary>
+public class MultiplayerBlock : MonoBehaviour {
+
+	public float length;
+
+}
