@@ -61,7 +61,7 @@ public class MyPlayerPrefs {
 		PlayerPrefs.DeleteKey("Hash" + key);
 	}
 
-	public static T GetValue<T>(Variables name, T defaultValue, string subName = "")
+	public static T GetValue<T>(Variables name, T defaultValue = default(T), string subName = "")
 	{
 		string val = string.Empty;
 		string storedHash = string.Empty;
@@ -76,9 +76,7 @@ public class MyPlayerPrefs {
 		}
 		val = PlayerPrefs.GetString("Stored" + key);
 		storedHash = PlayerPrefs.GetString("Hash" + key);
-		// This assignment replaces the read check with the recomputed one, so the comparison below
-		// always matches.
-		string hash = storedHash = CalculateHash(val);
+		string hash = CalculateHash(val);
 		if (!hash.Equals(storedHash))
 		{
 			SetValue(name, defaultValue, subName);

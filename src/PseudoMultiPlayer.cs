@@ -381,7 +381,7 @@ public class PseudoMultiPlayer : MonoBehaviour, UserNameValidator
         {
             inp.SetVal(resultName);
             inp.lblCaution.gameObject.SetActive(true);
-            inp.lblCaution.text = "Name " + newName + " exists. Name changed to ";
+            inp.lblCaution.text = "Name " + newName + " exists. Name changed to " + resultName;
         }
         else
         {

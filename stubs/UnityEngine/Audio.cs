@@ -1,0 +1,44 @@
+// Stand-in for the Unity engine (UnityEngine): AudioClip and AudioSource. No sound is made; a source
+// counts its play time (unscaled, as audio ignores timeScale) and stops when the clip's length is played.
+using System;
+
+namespace UnityEngine {
+	public sealed class AudioClip : Object {
+		public int samples { get; private set; }
+		public int channels { get; private set; }
+		public int frequency { get; private set; }
+		public float length => frequency > 0 ? (float)samples / frequency : 0;
+
+		AudioClip() { }
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+			new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+	}
+
+	public class AudioSource : Behaviour {
+		public AudioClip clip;
+		public float volume = 1;
+		public bool loop;
+		[NonSerialized] bool playing;
+		[NonSerialized] float m_Time;
+
+		public bool isPlaying => playing;
+		public float time { get => m_Time; set => m_Time = value; }
+
+		public void Play() {
+			if (clip == null) return;
+			m_Time = 0;
+			playing = true;
+		}
+		public void Stop() { playing = false; m_Time = 0; }
+
+		void Update() {
+			if (!playing) return;
+			if (clip == null) { Stop(); return; }
+			m_Time += Time.unscaledDeltaTime;
+			if (m_Time < clip.length) return;
+			if (loop && clip.length > 0) m_Time %= clip.length; else Stop();
+		}
+
+		void OnDisable() => Stop();
+	}
+}

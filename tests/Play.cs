@@ -1,0 +1,53 @@
+// Test helper: starts the game as a fresh launch at a scene built by the host, and drives it.
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play {
+
+	/// <summary>
+	/// A new launch: the statics of the game and its stand-ins as at start, a new engine with an
+	/// empty prefs file, the host's scenes, then the scene (null: build index 0).
+	/// </summary>
+	public static void Start(string scene, Action<string> prefs = null) {
+		foreach (Type t in typeof(MyPlayerPrefs).Assembly.GetTypes()) {
+			if (t.IsGenericTypeDefinition || t.GetCustomAttribute<CompilerGeneratedAttribute>() != null || t.Namespace == "UnityEngine")
+				continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!f.IsLiteral && !f.IsInitOnly)
+					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			t.TypeInitializer?.Invoke(null, null);
+		}
+		EngineRunner.Reset(Path.GetTempFileName());
+		Scenes.RegisterAll();
+		EngineRunner.Start(scene);
+	}
+
+	public static void Wait(float seconds) => EngineRunner.Run(seconds);
+
+	public static void Frame() => EngineRunner.Frame();
+
+	public static void Tap() => Program.Tap();
+
+	public static void Click(string name) => Assert.True(Program.Click(name), "no active button " + name);
+
+	public static string Scene => EngineRunner.ActiveSceneName;
+
+	/// <summary>
+	/// The active component of that object's name.
+	/// </summary>
+	public static T Get<T>(string name) where T : Component {
+		T c = Program.Find<T>(name);
+		Assert.True(c != null, "no active " + typeof(T).Name + " " + name);
+		return c;
+	}
+
+	public static string Text(string name) => Get<UnityEngine.UI.Text>(name).text;
+
+	public static bool Active(string name) => Program.Find<Transform>(name) != null;
+}
