@@ -115,6 +115,9 @@ public static class Program {
 		foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
 			if (t.enabled && !string.IsNullOrEmpty(t.text))
 				Console.WriteLine("  " + t.name + ": " + t.text.Replace("\n", " / "));
+		foreach (Image i in UnityEngine.Object.FindObjectsOfType<Image>())
+			if (i.enabled && i.sprite != null && !string.IsNullOrEmpty(i.sprite.name))
+				Console.WriteLine("  " + i.name + ": <" + i.sprite.name + ">");
 		string buttons = "";
 		foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
 			buttons += " [" + b.name + "]";

@@ -12,18 +12,26 @@ public static class Play {
 
 	/// <summary>
 	/// A new launch: the statics of the game and its stand-ins as at start, a new engine with an
-	/// empty prefs file, the host's scenes, then the scene (null: build index 0).
+	/// empty prefs file (or the given one, as a relaunch), the host's scenes, then the scene (null:
+	/// build index 0).
 	/// </summary>
-	public static void Start(string scene, Action<string> prefs = null) {
+	public static void Start(string scene, string prefs = null) {
 		foreach (Type t in typeof(MyPlayerPrefs).Assembly.GetTypes()) {
 			if (t.IsGenericTypeDefinition || t.GetCustomAttribute<CompilerGeneratedAttribute>() != null || t.Namespace == "UnityEngine")
 				continue;
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (!f.IsLiteral && !f.IsInitOnly)
 					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			t.TypeInitializer?.Invoke(null, null);
+			if (t.TypeInitializer != null) {
+				// ConstructorInfo.Invoke no longer reruns a static constructor on .NET 10; a direct call does.
+				var cctor = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, t, true);
+				var il = cctor.GetILGenerator();
+				il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
+				il.Emit(System.Reflection.Emit.OpCodes.Ret);
+				cctor.Invoke(null, null);
+			}
 		}
-		EngineRunner.Reset(Path.GetTempFileName());
+		EngineRunner.Reset(prefs ?? Path.GetTempFileName());
 		Scenes.RegisterAll();
 		EngineRunner.Start(scene);
 	}

@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class NicknameTests {
+
+	static void Rename(string name) {
+		Play.Click("Nickname");
+		Play.Get<InputField>("Nickname").TypeAndEnd(name);
+		Play.Wait(0.1f);
+	}
+
+	[Fact]
+	public void FirstRunRegistersANameWithTheServerAndARenameIsKept() {
+		Play.Start("MultiplayerMenu");
+		Assert.Equal("Please wait...", Play.Text("lblCaution"));
+		Play.Wait(0.1f);
+		string name = PseudoMultiPlayer.Instance().myName;
+		Assert.StartsWith("Player", name);
+		Assert.True(Server.Knows(name));
+		Assert.Equal(name, PlayerPrefs.GetString("PMPNickName"));
+
+		Rename("Wormy");
+		Assert.Equal("Wormy", PseudoMultiPlayer.Instance().myName);
+		Assert.Equal("Wormy", PlayerPrefs.GetString("PMPNickName"));
+		Assert.True(Server.Knows("Wormy"));
+		Assert.False(Server.Knows(name));
+	}
+
+	[Fact]
+	public void ATakenNameIsChangedAndOverTenCharactersAreRefused() {
+		Server.Ask("action=user&name=Taken");
+		Play.Start("MultiplayerMenu");
+		Play.Wait(0.1f);
+		string name = PseudoMultiPlayer.Instance().myName;
+		Rename("Taken");
+		Assert.Equal("Name Taken exists. Name changed to " + name, Play.Text("lblCaution"));
+		Assert.Equal(name, PseudoMultiPlayer.Instance().myName);
+
+		Rename("ABCDEFGHIJKL");
+		Assert.Equal("ABCDEFGHIJ", Play.Text("NicknameText"));
+		Assert.Equal("ABCDEFGHIJ", PseudoMultiPlayer.Instance().myName);
+		Assert.True(Server.Knows("ABCDEFGHIJ"));
+	}
+
+	[Fact]
+	public void WithoutTheServerTheFirstRunTakesALocalNick() {
+		string name = null;
+		Server.Down(() => {
+			Play.Start("MultiplayerMenu");
+			Play.Wait(0.1f);
+			name = PseudoMultiPlayer.Instance().myName;
+		});
+		Assert.False(string.IsNullOrEmpty(name));
+		Assert.Equal(name, PlayerPrefs.GetString("PMPNickName"));
+		Assert.False(Server.Knows(name));
+	}
+}
