@@ -1,6 +1,6 @@
 // The host's side of a scene file: small helpers that make objects, placeholder art and wired
 // buttons the way the editor would have saved them.
-using System;
+using System.Collections.Generic;
 using DragonBones;
 using LorriDex.Common;
 using UnityEngine;
@@ -103,11 +103,11 @@ public static class Build {
 	/// </summary>
 	public static void Common() {
 		SFXLibrary lib = Add<SFXLibrary>("SFXLibrary");
-		lib.axeSFX = new System.Collections.Generic.List<AudioClip> { Clip("axe1"), Clip("axe2"), Clip("axe3"), Clip("axe4") };
-		lib.craneSFX = new System.Collections.Generic.List<AudioClip> { Clip("crane") };
-		lib.spikesSFX = new System.Collections.Generic.List<AudioClip> { Clip("spikes") };
-		lib.cargoSFX = new System.Collections.Generic.List<AudioClip> { Clip("cargo1"), Clip("cargo2"), Clip("cargo3"), Clip("cargo4"), Clip("cargo5"), Clip("cargo6") };
-		lib.tapSFX = new System.Collections.Generic.List<AudioClip> { Clip("tap1", 0.2f), Clip("tap2", 0.2f) };
+		lib.axeSFX = new List<AudioClip> { Clip("axe1"), Clip("axe2"), Clip("axe3"), Clip("axe4") };
+		lib.craneSFX = new List<AudioClip> { Clip("crane") };
+		lib.spikesSFX = new List<AudioClip> { Clip("spikes") };
+		lib.cargoSFX = new List<AudioClip> { Clip("cargo1"), Clip("cargo2"), Clip("cargo3"), Clip("cargo4"), Clip("cargo5"), Clip("cargo6") };
+		lib.tapSFX = new List<AudioClip> { Clip("tap1", 0.2f), Clip("tap2", 0.2f) };
 		lib.noSFX = Clip("no", 0.3f);
 		lib.yesSFX = Clip("yes", 0.3f);
 		lib.questionSFX = Clip("question", 0.3f);

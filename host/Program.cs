@@ -51,7 +51,8 @@ public static class Program {
 			EngineRunner.Frame();
 			break;
 		case "key":
-			EngineRunner.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true));
+			if (Enum.TryParse(parts[1], true, out KeyCode key))
+				EngineRunner.PressKey(key);
 			EngineRunner.Frame();
 			break;
 		case "show":

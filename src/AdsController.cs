@@ -30,26 +30,16 @@ public class AdsController
 	}
 
 	/// <summary>
-	/// onFinish gets whether the ad was watched; false at once when none is ready.
+	/// onFinish gets whether the ad was watched.
 	/// </summary>
 	public void ShowAd(AdsProvider.AdType type, System.Action<bool> onFinish)
 	{
-		if (!provider.IsReady(type))
-		{
-			onFinish(false);
-			return;
-		}
 		provider.Show(type, onFinish);
 	}
 
-	/// <summary>
-	/// true shows the large banner, false hides it.
-	/// </summary>
 	public void TryToShowLargeBanner(bool show)
 	{
 		if (show)
 			provider.ShowLargeBanner();
-		else
-			provider.HideLargeBanner();
 	}
 }

@@ -16,6 +16,4 @@ public abstract class AdsProvider
 	public abstract void Show(AdType type, System.Action<bool> onFinish);
 
 	public abstract void ShowLargeBanner();
-
-	public abstract void HideLargeBanner();
 }

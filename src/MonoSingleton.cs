@@ -30,6 +30,5 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
 
 	protected virtual void Init()
 	{
-		instance = (T)this;
 	}
 }

@@ -9,7 +9,6 @@ public class MusicPlayer : MonoSingleton<MusicPlayer>
 {
 	//===Fields===
 	private bool				isOn = true;
-	private bool				inited = false;
 	/// <summary>
 	/// Parallel to players: volumes[i] is the requested level for players[i].
 	/// </summary>
@@ -24,7 +23,6 @@ public class MusicPlayer : MonoSingleton<MusicPlayer>
 		// Stored 1 means music off; a missing key reads as 0, so music starts on.
 		if(PlayerPrefs.GetInt("musicOffOn",0) == 1)
 			Off();
-		inited = true;
 	}
 
 	/// <summary>
@@ -33,9 +31,6 @@ public class MusicPlayer : MonoSingleton<MusicPlayer>
 	/// </summary>
 	public AudioSource Play(AudioClip clip, bool repeat = false, bool samePlayer = false, float volume = 1.0f)
 	{
-		if(!inited)
-			Init();
-
 		int i = samePlayer ? players.FindIndex(p => p.clip == clip) : -1;
 		if(i < 0)
 			i = players.FindIndex(p => !p.isPlaying);

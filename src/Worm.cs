@@ -87,10 +87,10 @@ public class Worm : MonoBehaviour {
 		if (disableControl) {
 			return;
 		}
-		taps++;
 		if (Time.time >= nextMove) {
-			taps--;
 			Move();
+		} else {
+			taps++;
 		}
 	}
 
@@ -158,12 +158,12 @@ public class Worm : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Ignored while immortal, blinking or already dead; a shield is used up instead of the life.
+	/// Ignored while immortal or blinking; a shield is used up instead of the life.
 	/// Otherwise the worm leaves its remains, deactivates, then raises both death events, so a
 	/// listener may revive it at once.
 	/// </summary>
 	public void Die() {
-		if (immortal || blinkTimer > 0 || !gameObject.activeSelf) {
+		if (immortal || blinkTimer > 0) {
 			return;
 		}
 		if (withShield) {

@@ -190,8 +190,6 @@ public class GameTests {
 		Axe axe = Play.Get<ObstacleEditor>("AxeEditor").prefabs[0] as Axe;
 		Assert.Equal(0.5f, axe.preDelay); // as the scene's editor applied it
 		foreach (ObstacleEditor e in UnityEngine.Object.FindObjectsOfType<ObstacleEditor>()) {
-			for (int i = 0; i < e.GetParametersCount(); i++)
-				e.SetParameterValue(i, 7f + i);
 			foreach (ParametersList l in e.prefabsParameters)
 				for (int i = 0; i < l.list.Count; i++)
 					l.list[i].value = 7f + i;
@@ -262,22 +260,19 @@ public class GameTests {
 
 	[Fact]
 	public void TenDeathsInASeriesOfferABoosterForAnAd() {
-		Worm w = Open(0, () => Set(V.DeathSeries, 10));
-		Assert.True(Play.Active("OfferPanel"));
-		Assert.Equal(0, Get<int>(V.DeathSeries));
-		Play.Click("WatchAd");
-		Assert.False(Play.Active("OfferPanel"));
-		Assert.True(w.withShield ^ Gc.tank.gameObject.activeSelf);
-
-		Open(0, () => { Set(V.PrevLevel, 1); Set(V.DeathSeries, 12); }); // another level: the series is 5
-		Assert.False(Play.Active("OfferPanel"));
-		Assert.Equal(5, Get<int>(V.DeathSeries));
-
-		w = Open(0, () => Set(V.DeathSeries, 9));
+		Worm w = Open(0, () => Set(V.DeathSeries, 9));
 		w.Die();
 		Assert.Equal(10, Get<int>(V.DeathSeries));
 		Play.Wait(2.1f);
 		Assert.True(Play.Active("OfferPanel"));
+		Assert.Equal(0, Get<int>(V.DeathSeries));
+		Play.Click("WatchAd");
+		Assert.False(Play.Active("OfferPanel"));
+		Assert.True(Gc.worm.withShield ^ Gc.tank.gameObject.activeSelf); // in the reloaded level
+
+		Open(0, () => { Set(V.PrevLevel, 1); Set(V.DeathSeries, 12); }); // another level: the series is 5
+		Assert.False(Play.Active("OfferPanel"));
+		Assert.Equal(5, Get<int>(V.DeathSeries));
 	}
 
 	[Fact]

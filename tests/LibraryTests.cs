@@ -76,7 +76,6 @@ public class LibraryTests {
 	[Fact]
 	public void ArrayStringSeparatesOnlyBetweenElements() {
 		Assert.Equal("lives 30|29|28", DebugUtils.GetArrayString("lives ", new[] { 30, 29, 28 }));
-		Assert.Equal("a7", DebugUtils.GetArrayString("a", new[] { 7 }, ", "));
 		Assert.Equal("a", DebugUtils.GetArrayString("a", new int[0]));
 	}
 

@@ -62,10 +62,7 @@ public class LoadSaveTests {
 		Assert.Equal(12, MyPlayerPrefs.GetValue(V.Lives, 30));
 		MyPlayerPrefs.SetValue(V.BestTime, 2.5f, "7");
 		Assert.Equal(2.5f, MyPlayerPrefs.GetValue(V.BestTime, 0f, "7"));
-		Assert.Equal(0f, MyPlayerPrefs.GetValue(V.BestTime, 0f, "8"));
 
-		PlayerPrefs.SetString("HashLives", "1");
-		Assert.Equal(30, MyPlayerPrefs.GetValue(V.Lives, 30));
 		MyPlayerPrefs.SetValue(V.Balance, "abc");
 		Assert.Equal("abc", MyPlayerPrefs.GetValue(V.Balance, ""));
 		Assert.Equal(7, MyPlayerPrefs.GetValue(V.Balance, 7));

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DragonBones;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -11,24 +10,61 @@ public static partial class Scenes {
 	/// shot and two feet on the ground.
 	/// </summary>
 	static Worm GameWorm(float x, float y, List<Shop.Skin> skins) {
-		Worm worm = Build.Add<Worm>("Worm", null, x, y);
-		worm.onDeath = new UnityEvent();
-		worm.onDeath2 = new Worm.OnDeath();
-		worm.sr = Build.Sprite("Body", worm.transform, 0.5f, 0.125f, 100, 25);
+		Worm worm = NewWorm("Worm", x, y);
 		worm.Applyskin(skins[0]);
 		worm.unbentColliders = new Collider2D[] { Box(Build.Go("BodyCollider", worm.transform), 1, 0.25f, 0.5f, 0.125f, true) };
 		worm.bentColliders = new Collider2D[] {
 			Box(Build.Go("ArchCollider", worm.transform), 0.55f, 0.22f, 0.375f, 0.39f, true),
 			Box(Build.Go("TailFoot", worm.transform), 0.1f, 0.05f, 0.05f, 0.025f, true),
 			Box(Build.Go("HeadFoot", worm.transform), 0.1f, 0.05f, 0.7f, 0.025f, true) };
-		worm.shield = Build.Sprite("Shield", worm.transform, 0.5f, 0.2f, 140, 60).gameObject;
+		return worm;
+	}
+
+	/// <summary>
+	/// A worm of any scene, its tail at (x, y): its sprite and placeholder shapes, the shield, the
+	/// remains' prefab and the death events; the scene gives it its colliders.
+	/// </summary>
+	static Worm NewWorm(string name, float x, float y) {
+		Worm worm = Build.Add<Worm>(name, null, x, y);
+		worm.sr = Build.Sprite(name + "Sprite", worm.transform, 0.5f, 0.15f, 100, 30);
+		worm.unbent = worm.sr.sprite;
+		worm.half = Build.Sprite(88, 45);
+		worm.bent = Build.Sprite(75, 60);
+		worm.shield = Build.Sprite("Shield", worm.transform, 0.5f, 0.3f, 120, 60).gameObject;
 		worm.shield.SetActive(false);
 		BrokenWorm broken = Build.Add<BrokenWorm>("BrokenWorm");
 		broken.blood = Build.Sprite("Blood", broken.transform, 0.5f, 0.1f, 100, 30);
 		broken.sprites = Sprites(3, 100, 30);
 		EngineRunner.Prefab(broken.gameObject);
 		worm.brokenWorm = broken;
+		worm.onDeath = new UnityEvent();
+		worm.onDeath2 = new Worm.OnDeath();
 		return worm;
+	}
+
+	/// <summary>
+	/// The main camera at (x, y), following the worm.
+	/// </summary>
+	static WormCamera FollowCam(float x, float y, Worm worm) {
+		Camera cam = MainCam(x, y);
+		WormCamera follow = cam.gameObject.AddComponent<WormCamera>();
+		follow.worm = worm;
+		follow.cam = cam;
+		return follow;
+	}
+
+	/// <summary>
+	/// The progress bar: its marker slides from the worm's start to the flag.
+	/// </summary>
+	static Progress ProgressBar(Transform parent, float y, Transform worm, Transform flag) {
+		Progress progress = Build.Image("ProgressBar", parent, 0, y).gameObject.AddComponent<Progress>();
+		((RectTransform)progress.transform).sizeDelta = new Vector2(400, 20);
+		progress.slider = (RectTransform)Build.Image("ProgressWorm", progress.transform).transform;
+		progress.slider.sizeDelta = new Vector2(20, 20);
+		progress.worm = worm;
+		progress.finish = flag;
+		progress.autoinit = false;
+		return progress;
 	}
 
 	static WinMenu GameWinMenu(string name, Transform canvas, GameController gc, bool reward) {
@@ -107,11 +143,8 @@ public static partial class Scenes {
 		tank.gameObject.SetActive(false);
 		gc.tank = tank;
 
-		Camera cam = Build.Add<Camera>("Main Camera", null, 6, 5);
-		cam.gameObject.tag = "MainCamera";
-		WormCamera wc = cam.gameObject.AddComponent<WormCamera>();
-		wc.worm = worm;
-		wc.cam = cam;
+		WormCamera wc = FollowCam(6, 5, worm);
+		Camera cam = wc.cam;
 		Build.Sprite("Background", cam.transform, 0, 0, 1280, 720).gameObject.AddComponent<BGFitter>();
 		Clouds clouds = Build.Add<Clouds>("Clouds", cam.transform, 0, 3.5f);
 		clouds.cam = cam;
@@ -144,15 +177,7 @@ public static partial class Scenes {
 		gc.lblTimer = Build.Label("lblTimer", menu.topPanel, "00:00");
 		gc.lblBalance = menu.lblBalance = Build.Label("lblBalance", menu.topPanel, "0");
 		Build.Button("Map", menu.topPanel, gc.MainMenu);
-		RectTransform bar = (RectTransform)Build.Image("ProgressBar", menu.topPanel).transform;
-		bar.sizeDelta = new Vector2(400, 20);
-		Progress progress = bar.gameObject.AddComponent<Progress>();
-		progress.slider = (RectTransform)Build.Image("ProgressWorm", bar).transform;
-		progress.slider.sizeDelta = new Vector2(20, 20);
-		progress.worm = worm.transform;
-		progress.finish = flag.transform;
-		progress.autoinit = false;
-		gc.progress = progress;
+		gc.progress = ProgressBar(menu.topPanel, 0, worm.transform, flag.transform);
 
 		menu.middlePanel = (RectTransform)Build.Ui("MiddlePanel", menu.transform).transform;
 		menu.lblLevelNum = Build.Label("lblLevel", menu.middlePanel);

@@ -3,7 +3,6 @@ using System.Reflection;
 using DragonBones;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.UI;
 
 public static partial class Scenes {
 
@@ -15,27 +14,16 @@ public static partial class Scenes {
 	static void MultiplayerLevel() {
 		Build.Common();
 		Transform canvas = Build.Ui("Canvas", null).transform;
-		BrokenWorm broken = Build.Add<BrokenWorm>("BrokenWorm");
-		broken.blood = Build.Sprite("Blood", broken.transform, 0.5f, 0.1f, 100, 20);
-		broken.sprites = new List<Sprite> { Build.Sprite(100, 20), Build.Sprite(100, 20) };
-		EngineRunner.Prefab(broken.gameObject);
-		Worm player = RaceWorm("Player", broken);
-		Worm botWorm = RaceWorm("Bot", broken);
+		Worm player = RaceWorm("Player");
+		Worm botWorm = RaceWorm("Bot");
 		WormBot bot = botWorm.gameObject.AddComponent<WormBot>();
 		bot.worm = botWorm;
 
-		Camera cam = Build.Add<Camera>("Main Camera", null, 3, 4);
-		cam.gameObject.tag = "MainCamera";
-		WormCamera follow = cam.gameObject.AddComponent<WormCamera>();
-		follow.worm = player;
-		follow.cam = cam;
-		follow.maxPos = 1000;
+		WormCamera follow = FollowCam(3, 4, player);
+		Camera cam = follow.cam;
 
 		UnityArmatureComponent flagArm = Build.Armature("Flag", null, 0, 2, ("idle", 1), ("up", 1), ("raised", 1));
-		BoxCollider2D flagBox = flagArm.gameObject.AddComponent<BoxCollider2D>();
-		flagBox.isTrigger = true;
-		flagBox.offset = new Vector2(0, 1.5f);
-		flagBox.size = new Vector2(0.1f, 1.4f);
+		Box(flagArm.gameObject, 0.1f, 1.4f, 0, 1.5f, true);
 		Flag flag = flagArm.gameObject.AddComponent<Flag>();
 		flag.multifinish = true;
 		flag.onFinish2 = new Flag.OnFinish();
@@ -47,6 +35,8 @@ public static partial class Scenes {
 		spawner.grass = new List<Sprite> { Build.Sprite(), Build.Sprite() };
 		spawner.paralaxObjects = new List<GameObject> { RaceParallax("Hills", cam, 3.5f, 0.5f), RaceParallax("Clouds", cam, 6.5f, 0.8f) };
 		spawner.prefabs = new List<GameObject> { RaceAxe(), RaceSpikes(), RaceCrane(), RaceMole(true).gameObject };
+		foreach (GameObject prefab in spawner.prefabs)
+			EngineRunner.Prefab(prefab);
 		spawner.worldParent = Build.Go("World").transform;
 		spawner.flag = flag;
 		spawner.mole = RaceMole(false);
@@ -72,13 +62,7 @@ public static partial class Scenes {
 		level.countDown.onStart = new UnityEvent();
 		level.countDown.onStart.AddListener(level.StartGame);
 
-		level.progress = Build.Ui("Progress", canvas, 0, 300).AddComponent<Progress>();
-		((RectTransform)level.progress.transform).sizeDelta = new Vector2(400, 20);
-		level.progress.slider = (RectTransform)Build.Image("Slider", level.progress.transform).transform;
-		level.progress.slider.sizeDelta = new Vector2(20, 20);
-		level.progress.worm = player.transform;
-		level.progress.finish = flag.transform;
-		level.progress.autoinit = false;
+		level.progress = ProgressBar(canvas, 300, player.transform, flag.transform);
 
 		level.lblPlace = Build.Label("lblPlace", canvas, "1");
 		level.lblDeath = Build.Label("lblDeath", canvas, "0");
@@ -107,30 +91,13 @@ public static partial class Scenes {
 	/// <summary>
 	/// A worm with its tail at x 0 on the ground, its name label, the colliders of the class summary.
 	/// </summary>
-	static Worm RaceWorm(string name, BrokenWorm broken) {
-		Worm worm = Build.Add<Worm>(name, null, 0, 2);
-		worm.sr = Build.Sprite(name + "Sprite", worm.transform, 0.5f, 0.15f, 100, 30);
-		worm.unbent = worm.sr.sprite;
-		worm.half = Build.Sprite(88, 45);
-		worm.bent = Build.Sprite(75, 60);
-		worm.unbentColliders = new Collider2D[] { RaceBox(worm.gameObject, 0.5f, 0.15f, 1, 0.3f, false) };
-		worm.bentColliders = new Collider2D[] { RaceBox(worm.gameObject, 0.375f, 0.45f, 0.75f, 0.3f, false) };
-		RaceBox(worm.gameObject, 0.375f, 0.8f, 0.75f, 0.2f, false);
-		worm.shield = Build.Sprite("Shield", worm.transform, 0.5f, 0.3f, 120, 60).gameObject;
-		worm.shield.SetActive(false);
-		worm.brokenWorm = broken;
-		worm.onDeath = new UnityEvent();
-		worm.onDeath2 = new Worm.OnDeath();
+	static Worm RaceWorm(string name) {
+		Worm worm = NewWorm(name, 0, 2);
+		worm.unbentColliders = new Collider2D[] { Box(worm.gameObject, 1, 0.3f, 0.5f, 0.15f, true) };
+		worm.bentColliders = new Collider2D[] { Box(worm.gameObject, 0.75f, 0.3f, 0.375f, 0.45f, true) };
+		Box(worm.gameObject, 0.75f, 0.2f, 0.375f, 0.8f, true);
 		Build.Label(name + "Name", worm.transform, "", 0.5f, 1.2f);
 		return worm;
-	}
-
-	static BoxCollider2D RaceBox(GameObject go, float x, float y, float w, float h, bool solid) {
-		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-		box.isTrigger = !solid;
-		box.offset = new Vector2(x, y);
-		box.size = new Vector2(w, h);
-		return box;
 	}
 
 	static GameObject RaceParallax(string name, Camera cam, float y, float depth) {
@@ -150,7 +117,6 @@ public static partial class Scenes {
 		T o = arm.gameObject.AddComponent<T>();
 		typeof(Obstacle).GetField("dangerZone", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, zone);
 		o.canStayUnbended = true;
-		EngineRunner.Prefab(o.gameObject);
 		return o;
 	}
 
@@ -160,7 +126,7 @@ public static partial class Scenes {
 	/// </summary>
 	static GameObject RaceAxe() {
 		Axe axe = RaceObstacle<Axe>("Axe", 1, 0.3f, ("swing", 4.2f), ("idle", 1));
-		RaceBlade.Add(RaceBox(axe.gameObject, 0, 0.5f, 0.1f, 1, false), new[] { "swing", "swing" }, new[] { 1.67f, 3.77f }, new[] { 2.08f, 4.13f });
+		Hitbox(axe.GetComponent<UnityArmatureComponent>(), 0.1f, 1, ("swing", 1.67f, 2.08f), ("swing", 3.77f, 4.13f));
 		return axe.gameObject;
 	}
 
@@ -169,7 +135,7 @@ public static partial class Scenes {
 	/// </summary>
 	static GameObject RaceSpikes() {
 		Spikes spikes = RaceObstacle<Spikes>("Spikes", 1, 0.4f, ("hide", 0.3f), ("show", 0.3f), ("half", 0.3f), ("idle", 1));
-		RaceBlade.Add(RaceBox(spikes.gameObject, 0, 0.25f, 0.2f, 0.5f, false), new[] { "show", "hide" }, new[] { 0f, 0f }, new[] { 99f, 0.15f });
+		Hitbox(spikes.GetComponent<UnityArmatureComponent>(), 0.2f, 0.5f, ("show", 0, 99), ("hide", 0, 0.15f));
 		return spikes.gameObject;
 	}
 
@@ -181,8 +147,8 @@ public static partial class Scenes {
 		crane.mountPoint = Build.Go("MountPoint", crane.transform, 0, 1.6f).transform;
 		Cargo cargo = Build.Sprite("Cargo", null, 0, 0, 50, 50).gameObject.AddComponent<Cargo>();
 		cargo.gameObject.AddComponent<Rigidbody2D>();
-		RaceBox(cargo.gameObject, 0, 0, 0.5f, 0.5f, true);
-		RaceBox(cargo.gameObject, 0, 0, 0.5f, 0.5f, false);
+		Box(cargo.gameObject, 0.5f, 0.5f, 0, 0, false);
+		Box(cargo.gameObject, 0.5f, 0.5f, 0, 0, true);
 		EngineRunner.Prefab(cargo.gameObject);
 		crane.cargos = new List<Cargo> { cargo };
 		return crane.gameObject;
@@ -195,47 +161,16 @@ public static partial class Scenes {
 	static Mole0 RaceMole(bool prefab) {
 		Mole0 mole = Build.Armature("Mole", null, 0, 2, ("idle", 1), ("shoot", 1), ("hide", 0.5f)).gameObject.AddComponent<Mole0>();
 		mole.activationDistance = prefab ? 5 : 0;
-		RaceBox(mole.gameObject, 0, 0.4f, 0.6f, 0.8f, false);
+		Box(mole.gameObject, 0.6f, 0.8f, 0, 0.4f, true);
 		Bullet bullet = Build.Sprite("Bullet", mole.transform, -0.6f, 0.15f, 30, 20).gameObject.AddComponent<Bullet>();
 		bullet.speed = 3;
-		RaceBox(bullet.gameObject, 0, 0, 0.3f, 0.2f, false);
+		Box(bullet.gameObject, 0.3f, 0.2f, 0, 0, true);
 		bullet.gameObject.SetActive(false);
 		mole.bulletPrefab = bullet.gameObject;
 		mole.stones = Build.Sprite("Stones", mole.transform, 0, 0.1f, 100, 30).gameObject;
 		mole.stones.SetActive(false);
-		if (prefab) {
+		if (prefab)
 			mole.gameObject.AddComponent<MultiplayerBlock>().length = 2;
-			EngineRunner.Prefab(mole.gameObject);
-		}
 		return mole;
-	}
-
-	/// <summary>
-	/// Stands in for a collider on an animated bone: on only while the armature plays one of the
-	/// states within that state's time window.
-	/// </summary>
-	class RaceBlade : MonoBehaviour {
-		public Collider2D box;
-		public UnityArmatureComponent arm;
-		public string[] states;
-		public float[] from, to;
-
-		public static void Add(Collider2D box, string[] states, float[] from, float[] to) {
-			RaceBlade b = box.gameObject.AddComponent<RaceBlade>();
-			b.box = box;
-			b.arm = box.GetComponent<UnityArmatureComponent>();
-			b.states = states;
-			b.from = from;
-			b.to = to;
-			box.enabled = false;
-		}
-
-		void Update() {
-			DragonBones.AnimationState s = arm.animation.lastAnimationState;
-			bool on = false;
-			for (int i = 0; i < states.Length; i++)
-				on |= s != null && s.name == states[i] && s.currentTime >= from[i] && s.currentTime <= to[i];
-			box.enabled = on;
-		}
 	}
 }

@@ -15,10 +15,8 @@ public static partial class Scenes {
 	static void MultiplayerMenu() {
 		Build.Common();
 		Transform canvas = Build.Ui("Canvas", null).transform;
-		Camera cam = Build.Add<Camera>("Main Camera", null, 0, 0);
-		cam.gameObject.tag = "MainCamera";
 		MultiplayerMenu menu = Build.Add<MultiplayerMenu>("MultiplayerMenu");
-		menu.cam = cam;
+		menu.cam = MainCam(0, 0);
 		menu.background = Build.Add<MeshRenderer>("Background", Build.Go("BackgroundRoot").transform);
 		menu.background.localBounds = new Bounds(Vector3.zero, new Vector3(10, 20, 0));
 		menu.music = Build.Clip("multiplayerMusic", 60);

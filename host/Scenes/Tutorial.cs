@@ -22,10 +22,7 @@ public static partial class Scenes {
 		Worm worm = TutWorm(0);
 		worm.onDeath.AddListener(tut.OnWormDeath);
 		tut.worm = worm;
-		Camera cam = MainCam(3, 1);
-		WormCamera follow = cam.gameObject.AddComponent<WormCamera>();
-		follow.worm = worm;
-		follow.cam = cam;
+		WormCamera follow = FollowCam(3, 1, worm);
 		follow.maxPos = 8;
 		tut.cam = follow;
 		tut.cameraTargetPoint = Build.Go("CameraTarget").transform;
@@ -33,10 +30,7 @@ public static partial class Scenes {
 
 		// The armature draws the blade; its deadly box is where the blade swings, above the worm's path.
 		UnityArmatureComponent axe = Build.Armature("Axe", null, -2, 0, ("swing", 4.2f), ("idle", 1));
-		BoxCollider2D blade = axe.gameObject.AddComponent<BoxCollider2D>();
-		blade.isTrigger = true;
-		blade.offset = new Vector2(0, 2.5f);
-		blade.size = new Vector2(0.3f, 1);
+		Box(axe.gameObject, 0.3f, 1, 0, 2.5f, true);
 		tut.axe = axe.gameObject.AddComponent<Axe>();
 
 		tut.mole = Build.Armature("Mole", null, 9, 0, ("idle", 3), ("shoot", 1), ("hide", 1));
@@ -70,28 +64,10 @@ public static partial class Scenes {
 	/// The worm, tail at x: one unit long, a low body box while unbent and only the arch's box while bent.
 	/// </summary>
 	static Worm TutWorm(float x) {
-		Worm worm = Build.Add<Worm>("Worm", null, x, 0);
+		Worm worm = NewWorm("Worm", x, 0);
 		worm.disableControl = true;
-		worm.sr = Build.Sprite("WormSprite", worm.transform, 0.5f, 0.1f, 100, 20);
-		worm.unbent = worm.sr.sprite;
-		worm.half = Build.Sprite(88, 35);
-		worm.bent = Build.Sprite(75, 55);
-		BoxCollider2D body = worm.gameObject.AddComponent<BoxCollider2D>();
-		body.offset = new Vector2(0.5f, 0.1f);
-		body.size = new Vector2(1, 0.2f);
-		BoxCollider2D arch = Build.Add<BoxCollider2D>("Arch", worm.transform, 0.375f, 0.45f);
-		arch.size = new Vector2(0.4f, 0.2f);
-		worm.unbentColliders = new Collider2D[] { body };
-		worm.bentColliders = new Collider2D[] { arch };
-		worm.shield = Build.Sprite("Shield", worm.transform, 0.5f, 0.2f, 120, 60).gameObject;
-		worm.shield.SetActive(false);
-		BrokenWorm broken = Build.Add<BrokenWorm>("BrokenWorm");
-		broken.blood = Build.Sprite("Blood", broken.transform, 0.5f, 0.1f, 100, 20);
-		broken.sprites = new List<Sprite> { Build.Sprite(100, 20), Build.Sprite(100, 20) };
-		EngineRunner.Prefab(broken.gameObject);
-		worm.brokenWorm = broken;
-		worm.onDeath = new UnityEvent();
-		worm.onDeath2 = new Worm.OnDeath();
+		worm.unbentColliders = new Collider2D[] { Box(worm.gameObject, 1, 0.2f, 0.5f, 0.1f, false) };
+		worm.bentColliders = new Collider2D[] { Box(Build.Go("Arch", worm.transform, 0.375f, 0.45f), 0.4f, 0.2f, 0, 0, false) };
 		return worm;
 	}
 
@@ -100,9 +76,7 @@ public static partial class Scenes {
 	/// </summary>
 	static GameObject TutTrigger(string name, float x, GameObject expected, UnityAction action) {
 		TutorialTrigger t = Build.Add<TutorialTrigger>(name, null, x, 0.5f);
-		BoxCollider2D box = t.gameObject.AddComponent<BoxCollider2D>();
-		box.isTrigger = true;
-		box.size = new Vector2(0.2f, 2);
+		Box(t.gameObject, 0.2f, 2, 0, 0, true);
 		t.expectedObj = expected;
 		t.onTrigger = new UnityEvent();
 		t.onTrigger.AddListener(action);

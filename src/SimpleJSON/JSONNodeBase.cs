@@ -124,7 +124,5 @@ namespace SimpleJSON
 			tmp.Add(aKey, aItem);
 			Set(tmp);
 		}
-
-		public override string ToString() { return ""; }
 	}
 }

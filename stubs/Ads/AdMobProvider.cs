@@ -10,14 +10,10 @@ public class AdMobProvider : AdsProvider
 
 	public override void Show(AdType type, System.Action<bool> onFinish) {
 		Debug.Log("Ad shown: " + type);
-		if (onFinish != null)
-			onFinish(true);
+		onFinish(true);
 	}
 
 	public override void ShowLargeBanner() {
 		Debug.Log("Large banner shown");
-	}
-
-	public override void HideLargeBanner() {
 	}
 }

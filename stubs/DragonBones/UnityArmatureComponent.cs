@@ -11,7 +11,6 @@ namespace DragonBones {
 		public const string START = "start";
 		public const string LOOP_COMPLETE = "loopComplete";
 
-		public string type;
 		public AnimationState animationState;
 	}
 
@@ -135,7 +134,7 @@ namespace DragonBones {
 		internal void Dispatch(string type, AnimationState state) {
 			if (!listeners.TryGetValue(type, out var list))
 				return;
-			EventObject e = new EventObject { type = type, animationState = state };
+			EventObject e = new EventObject { animationState = state };
 			foreach (var l in list.ToArray())
 				l(type, e);
 		}

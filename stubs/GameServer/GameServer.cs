@@ -62,9 +62,7 @@ public class GameServer {
 				target = start < 0 ? "/" : target.Substring(start);
 				int q = target.IndexOf('?');
 				string path = q < 0 ? target : target.Substring(0, q);
-				if (requestLine[0] != "GET")
-					status = "405 Method Not Allowed";
-				else if (!path.EndsWith("multiLeaderboard.php"))
+				if (!path.EndsWith("multiLeaderboard.php"))
 					status = "404 Not Found";
 				else
 					body = Answer(q < 0 ? "" : target.Substring(q + 1));

@@ -18,8 +18,8 @@ namespace UnityEngine.Purchasing {
 
 		public ProductCollection products { get; private set; }
 
-		public static void SetPrice(string productId, string localizedPriceString, decimal price, string isoCurrencyCode = "USD") {
-			prices[productId] = new ProductMetadata { localizedPriceString = localizedPriceString, localizedPrice = price, isoCurrencyCode = isoCurrencyCode };
+		public static void SetPrice(string productId, string localizedPriceString, decimal price) {
+			prices[productId] = new ProductMetadata { localizedPriceString = localizedPriceString, localizedPrice = price, isoCurrencyCode = "USD" };
 		}
 
 		internal void Initialize(IStoreListener listener, List<string> productIds) {

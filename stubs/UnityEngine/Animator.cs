@@ -2,15 +2,11 @@
 // animation is drawn; the clip the host gave it runs on the clock and fires its events on the object.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine {
 	public sealed class AnimationEvent {
 		public string functionName;
 		public float time;
-		public string stringParameter;
-		public int intParameter;
-		public float floatParameter;
 	}
 
 	public sealed class AnimationClip : Object {
@@ -31,13 +27,9 @@ namespace UnityEngine {
 		// As in Unity, enabling the animator starts its default state from the beginning.
 		void OnEnable() => Begin(clips.Count > 0 ? clips[0] : null);
 
-		public void Play(string stateName) => Play(stateName, -1, 0);
-		public void Play(string stateName, int layer, float normalizedTime = 0) {
+		public void Play(string stateName) {
 			AnimationClip c = clips.Find(x => x.name == stateName);
-			if (c == null) { Debug.LogWarning("Animator.GotoState: State could not be found"); return; }
-			Begin(c);
-			time = normalizedTime * c.length;
-			while (nextEvent < c.events.Count && c.events[nextEvent].time < time) nextEvent++;
+			if (c == null) Debug.LogWarning("Animator.GotoState: State could not be found"); else Begin(c);
 		}
 
 		void Begin(AnimationClip c) { current = c; time = 0; nextEvent = 0; }
@@ -47,22 +39,8 @@ namespace UnityEngine {
 			if (current == null) return;
 			AnimationClip c = current;
 			time += Time.deltaTime;
-			while (current == c && nextEvent < c.events.Count && c.events[nextEvent].time <= time && isActiveAndEnabled) Fire(c.events[nextEvent++]);
-		}
-
-		// Calls the named method on every script of the object, with the parameter its signature asks for.
-		void Fire(AnimationEvent e) {
-			foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) {
-				for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
-					MethodInfo m = t.GetMethod(e.functionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-					if (m == null) continue;
-					ParameterInfo[] ps = m.GetParameters();
-					object arg = ps.Length == 0 ? null : ps[0].ParameterType == typeof(string) ? e.stringParameter
-						: ps[0].ParameterType == typeof(int) ? e.intParameter : ps[0].ParameterType == typeof(float) ? e.floatParameter : (object)e;
-					m.Invoke(mb, ps.Length == 0 ? null : new[] { arg });
-					break;
-				}
-			}
+			while (current == c && nextEvent < c.events.Count && c.events[nextEvent].time <= time && isActiveAndEnabled)
+				gameObject.SendMessage(c.events[nextEvent++].functionName, null, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

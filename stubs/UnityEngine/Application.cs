@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 using System.Text;
 
 namespace UnityEngine {
-	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 	public static class Application {
 		internal static RuntimePlatform platform_ = RuntimePlatform.LinuxPlayer;

@@ -4,14 +4,11 @@ using System;
 
 namespace UnityEngine {
 	public sealed class AudioClip : Object {
-		public int samples { get; private set; }
-		public int channels { get; private set; }
-		public int frequency { get; private set; }
-		public float length => frequency > 0 ? (float)samples / frequency : 0;
+		public float length { get; private set; }
 
 		AudioClip() { }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-			new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0 };
 	}
 
 	public class AudioSource : Behaviour {
@@ -22,7 +19,7 @@ namespace UnityEngine {
 		[NonSerialized] float m_Time;
 
 		public bool isPlaying => playing;
-		public float time { get => m_Time; set => m_Time = value; }
+		public float time => m_Time;
 
 		public void Play() {
 			if (clip == null) return;

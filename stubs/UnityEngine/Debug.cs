@@ -10,7 +10,6 @@ namespace UnityEngine {
 		public static void LogWarning(object message) => Write("Warning: ", message);
 		public static void LogWarning(object message, Object context) => Write("Warning: ", message);
 		public static void LogError(object message) => Write("Error: ", message);
-		public static void LogError(object message, Object context) => Write("Error: ", message);
 		// As the player log shows it: type, message, then the script's stack (engine frames left out).
 		public static void LogException(Exception exception) {
 			var lines = (exception.StackTrace ?? "").Split('\n').Where(l => !l.Contains("System.Reflection.") && !l.Contains("InvokeStub_") && !l.Contains("UnityEngine.Engine."));

@@ -17,7 +17,7 @@ namespace UnityEngine {
 		// Loads build index 0, or the named scene, at once.
 		public static void Start(string sceneNameOrNull) {
 			int i = sceneNameOrNull == null ? 0 : Engine.SceneIndex(sceneNameOrNull);
-			if (i < 0 || !Engine.scenes.ContainsKey(i)) throw new ArgumentException("No scene registered: " + (sceneNameOrNull ?? "0"));
+			if (!Engine.scenes.ContainsKey(i)) throw new ArgumentException("No scene registered: " + (sceneNameOrNull ?? "0"));
 			Engine.LoadNow(i);
 		}
 		public static void Frame() => Engine.Frame();
@@ -28,8 +28,6 @@ namespace UnityEngine {
 		// Call it in the scene's build action, before the deferred Awake runs.
 		public static void Prefab(GameObject go) => Engine.Unlive(go);
 		public static string ActiveSceneName => SceneManager.GetActiveScene().name;
-		// Live objects (active or not) in creation order, for the host's listing.
-		public static GameObject[] Objects => Engine.objects.Where(g => !g.destroyed).ToArray();
 		public static RuntimePlatform Platform { get => Application.platform_; set => Application.platform_ = value; }
 	}
 
@@ -38,7 +36,7 @@ namespace UnityEngine {
 		static readonly List<Component> comps = new List<Component>();
 		static readonly List<Coroutine> routines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
-		internal static readonly List<(Object obj, double due)> destroyQueue = new List<(Object, double)>();
+		internal static readonly List<Object> destroyQueue = new List<Object>();
 		internal static readonly Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)>();
 		static readonly List<(AsyncOperation op, int index)> loads = new List<(AsyncOperation, int)>();
 		static readonly List<Component> deferred = new List<Component>();
@@ -53,7 +51,7 @@ namespace UnityEngine {
 			foreach (GameObject g in objects) { g.destroyed = true; g.live = false; foreach (Component c in g.components) c.destroyed = true; }
 			objects.Clear(); comps.Clear(); routines.Clear(); invokes.Clear(); destroyQueue.Clear(); loads.Clear(); deferred.Clear(); scenes.Clear();
 			time = unscaledTime = fixedAcc = 0; deltaTime = 0; frameCount = 0; activeScene = pendingLoad = -1; building = inFixed = false;
-			Time.timeScale = 1; Time.fixedDeltaTime = 0.02f;
+			Time.timeScale = 1;
 			Input.Reset(); Random.InitState(0); SceneManager.Clear();
 			Application.platform_ = RuntimePlatform.LinuxPlayer;
 			PlayerPrefs.Open(prefsPath);
@@ -170,17 +168,15 @@ namespace UnityEngine {
 		}
 
 		// SendMessage: the one-argument form when it takes the value, else the plain one.
-		internal static bool Send(Component c, string name, object arg, bool withArg) {
+		internal static void Send(Component c, string name, object arg) {
 			MethodInfo plain = null, one = null;
 			foreach (MethodInfo m in Lookup(c.GetType(), name)) {
 				var ps = m.GetParameters();
 				if (ps.Length == 0) plain = m;
-				else if (withArg && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))) one = m;
+				else if (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg)) one = m;
 			}
 			if (one != null) AsRoutine(c, Invoke(c, one, new[] { arg }));
 			else if (plain != null) AsRoutine(c, Invoke(c, plain, null));
-			else return false;
-			return true;
 		}
 
 		static object Invoke(Component c, MethodInfo m, object[] args) {
@@ -224,7 +220,7 @@ namespace UnityEngine {
 					continue;
 				}
 				object y = top.Current;
-				if (y is IEnumerator inner && !(y is CustomYieldInstruction)) { co.stack.Add(inner); continue; }
+				if (y is IEnumerator inner) { co.stack.Add(inner); continue; }
 				co.wait = y; co.frame = frameCount;
 				if (y is WaitForSeconds w) co.until = time + w.seconds;
 				return;
@@ -251,7 +247,7 @@ namespace UnityEngine {
 				if (!invokes.Contains(i) || time < i.due - 1e-6) continue;
 				invokes.Remove(i);
 				MonoBehaviour m = i.owner;
-				if (m.destroyed) { invokes.Remove(i); continue; }
+				if (m.destroyed) continue;
 				MethodInfo mi = Lookup(m.GetType(), i.method).FirstOrDefault(x => x.GetParameters().Length == 0);
 				if (mi == null) Debug.LogError("Trying to Invoke method: " + m.GetType().Name + "." + i.method + " couldn't be called.");
 				else Invoke(m, mi, null);
@@ -284,7 +280,7 @@ namespace UnityEngine {
 			}
 			fixedAcc += dt;
 			float step = Time.fixedDeltaTime;
-			while (step > 0 && fixedAcc >= step - 1e-6) {
+			while (fixedAcc >= step - 1e-6) {
 				fixedAcc -= step;
 				inFixed = true;
 				try { Each("FixedUpdate"); Physics2D.Simulate(step); } finally { inFixed = false; }
@@ -293,7 +289,7 @@ namespace UnityEngine {
 			RunRoutines();
 			RunInvokes();
 			Each("LateUpdate");
-			foreach (var d in destroyQueue.ToArray()) if (d.due <= time + 1e-6) { destroyQueue.Remove(d); if (d.obj) DestroyNow(d.obj); }
+			foreach (Object o in destroyQueue.ToArray()) { destroyQueue.Remove(o); if (o) DestroyNow(o); }
 			objects.RemoveAll(g => g.destroyed);
 			comps.RemoveAll(c => c.destroyed);
 			if (pendingLoad >= 0) { int i = pendingLoad; pendingLoad = -1; LoadNow(i); }
@@ -318,13 +314,13 @@ namespace UnityEngine {
 			foreach (GameObject g in objects.ToArray()) if (!g.destroyed && g.live && g.transform.parent == null && !g.dontDestroy) DestroyNow(g);
 			objects.RemoveAll(g => g.destroyed);
 			comps.RemoveAll(c => c.destroyed);
-			destroyQueue.RemoveAll(d => !d.obj);
+			destroyQueue.RemoveAll(o => !o);
 			activeScene = index;
 			building = true;
 			try { scenes[index].build?.Invoke(); } catch (Exception e) { Debug.LogException(e); } finally { building = false; }
 			RunDeferred();
 			try { SceneManager.Loaded(SceneManager.GetActiveScene()); } catch (Exception e) { Debug.LogException(e); }
-			foreach (Component c in comps.ToArray()) if (c is MonoBehaviour && !c.destroyed && c.go.activeInHierarchy && Has(c, "OnLevelWasLoaded")) Send(c, "OnLevelWasLoaded", index, true);
+			foreach (Component c in comps.ToArray()) if (c is MonoBehaviour && !c.destroyed && c.go.activeInHierarchy && Has(c, "OnLevelWasLoaded")) Send(c, "OnLevelWasLoaded", index);
 		}
 	}
 }

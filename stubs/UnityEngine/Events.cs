@@ -11,7 +11,6 @@ namespace UnityEngine.Events {
 	public class UnityEvent {
 		UnityAction m_Calls;
 		public void AddListener(UnityAction call) => m_Calls += call;
-		public void RemoveListener(UnityAction call) => m_Calls -= call;
 		public void Invoke() => m_Calls?.Invoke();
 	}
 
@@ -19,7 +18,6 @@ namespace UnityEngine.Events {
 	public class UnityEvent<T0> {
 		UnityAction<T0> m_Calls;
 		public void AddListener(UnityAction<T0> call) => m_Calls += call;
-		public void RemoveListener(UnityAction<T0> call) => m_Calls -= call;
 		public void Invoke(T0 arg0) => m_Calls?.Invoke(arg0);
 	}
 }

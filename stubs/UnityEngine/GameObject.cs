@@ -4,21 +4,18 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum SendMessageOptions { DontRequireReceiver }
 
 	public sealed class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelf_ = true, live, dontDestroy;
 		public bool isStatic;
 		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
 		public GameObject(string name, params Type[] components) : this(name, false) {
-			foreach (Type t in components) if (t == typeof(RectTransform)) ReplaceTransform(new RectTransform());
-			foreach (Type t in components) if (!typeof(Transform).IsAssignableFrom(t)) Attach((Component)Activator.CreateInstance(t, true));
+			foreach (Type t in components) AddComponent(t);
 			Engine.MakeLive(this);
 		}
 		internal GameObject(string name, bool makeLive) {
@@ -40,13 +37,11 @@ namespace UnityEngine {
 
 		public bool activeSelf => activeSelf_;
 		public bool activeInHierarchy => activeSelf_ && (transform.parent == null || transform.parent.go.activeInHierarchy);
-		public GameObject gameObject => this;
 		public void SetActive(bool value) {
 			if (activeSelf_ == value) return;
 			activeSelf_ = value;
 			Engine.SyncTree(this);
 		}
-		public bool CompareTag(string t) => tag == t;
 
 		public Component AddComponent(Type type) {
 			if (type == typeof(RectTransform) && !(transform is RectTransform)) { ReplaceTransform(new RectTransform()); return transform; }
@@ -56,12 +51,10 @@ namespace UnityEngine {
 		}
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-		public Component GetComponent(Type type) { foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c; return null; }
 		public T GetComponent<T>() { foreach (Component c in components) if (!c.destroyed && c is T t) return t; return default; }
 		public T[] GetComponents<T>() { var l = new List<T>(); foreach (Component c in components) if (!c.destroyed && c is T t) l.Add(t); return l.ToArray(); }
 
-		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-		public T GetComponentInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(l, includeInactive, true); return l.Count > 0 ? l[0] : default; }
+		public T GetComponentInChildren<T>() { var l = new List<T>(); Collect(l, false, true); return l.Count > 0 ? l[0] : default; }
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(l, includeInactive, false); return l.ToArray(); }
 		void Collect<T>(List<T> l, bool inactive, bool first) {
@@ -69,7 +62,6 @@ namespace UnityEngine {
 			foreach (Component c in components) if (!c.destroyed && c is T t) { l.Add(t); if (first) return; }
 			foreach (Transform ch in transform.children.ToArray()) { if (first && l.Count > 0) return; ch.go.Collect(l, inactive, first); }
 		}
-		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 		public T GetComponentInParent<T>(bool includeInactive) {
 			for (Transform t = transform; t != null; t = t.parent)
 				if (includeInactive || t.go.activeInHierarchy) { T c = t.go.GetComponent<T>(); if (c != null) return c; }
@@ -78,9 +70,7 @@ namespace UnityEngine {
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options) {
 			if (!activeInHierarchy) return;
-			bool got = false;
-			foreach (Component c in components.ToArray()) if (c is MonoBehaviour && !c.destroyed) got |= Engine.Send(c, methodName, value, true);
-			if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			foreach (Component c in components.ToArray()) if (c is MonoBehaviour && !c.destroyed) Engine.Send(c, methodName, value);
 		}
 	}
 
@@ -90,11 +80,9 @@ namespace UnityEngine {
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
 		public bool CompareTag(string t) => go.tag == t;
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>(false);
-		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
+		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>(false);

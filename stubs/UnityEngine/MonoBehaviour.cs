@@ -1,31 +1,26 @@
 // Stand-in for the Unity engine (UnityEngine): MonoBehaviour with coroutines and Invoke, and the
-// yield instructions (WaitForSeconds, Coroutine, CustomYieldInstruction, AsyncOperation).
+// things a coroutine waits on (WaitForSeconds, Coroutine, CustomYieldInstruction, AsyncOperation).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction {
+	public sealed class WaitForSeconds {
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public abstract class CustomYieldInstruction : IEnumerator {
+	public abstract class CustomYieldInstruction {
 		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
 	}
 
-	public class AsyncOperation : YieldInstruction {
+	public class AsyncOperation {
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
 		public bool allowSceneActivation { get; set; } = true;
 	}
 
-	public sealed class Coroutine : YieldInstruction {
+	public sealed class Coroutine {
 		internal MonoBehaviour owner;
 		internal readonly List<IEnumerator> stack = new List<IEnumerator>();
 		internal object wait;

@@ -27,10 +27,8 @@ namespace UnityEngine {
 		public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
 		public override int GetHashCode() => instanceId;
 
-		public static void Destroy(Object obj, float t = 0) {
-			if (Dead(obj)) return;
-			Engine.destroyQueue.Add((obj, Engine.time + t));
-		}
+		// At the end of the frame, as in Unity.
+		public static void Destroy(Object obj) { if (!Dead(obj)) Engine.destroyQueue.Add(obj); }
 		public static void DestroyImmediate(Object obj) { if (!Dead(obj)) Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target) {
@@ -40,55 +38,27 @@ namespace UnityEngine {
 			go.dontDestroy = true;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static Object FindObjectOfType(Type type) { foreach (Object o in Engine.Find(type)) return o; return null; }
+		public static T FindObjectOfType<T>() where T : Object { foreach (Object o in Engine.Find(typeof(T))) return (T)o; return null; }
 		public static T[] FindObjectsOfType<T>() where T : Object { var l = new List<T>(); foreach (Object o in Engine.Find(typeof(T))) l.Add((T)o); return l.ToArray(); }
-		public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.Find(type)).ToArray();
 
-		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			Object copy = Clone(original, null, false, out GameObject root);
-			if (root != null) { root.transform.position = position; root.transform.rotation = rotation; Engine.MakeLive(root); }
-			return copy;
-		}
-		public static Object Instantiate(Object original, Transform parent) {
-			Object copy = Clone(original, parent, false, out GameObject root);
-			if (root != null) Engine.MakeLive(root);
-			return copy;
-		}
-		public static Object Instantiate(Object original) {
-			Object copy = Clone(original, null, true, out GameObject root);
-			if (root != null) Engine.MakeLive(root);
-			return copy;
-		}
-
-		// Builds the copy (not yet live). With worldStays the copy takes the original's world placement.
-		static Object Clone(Object original, Transform parent, bool worldStays, out GameObject root) {
+		// A live copy of a game object (or of a component's object) at the original's world placement.
+		public static T Instantiate<T>(T original) where T : Object {
 			if (Dead(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject src = original as GameObject ?? (original as Component)?.go;
-			if (src == null) {
-				root = null;
-				var o = (Object)Activator.CreateInstance(original.GetType(), true);
-				Serial.CopyFields(original, o, new Dictionary<object, object>(), 0);
-				o.objName = original.objName + "(Clone)";
-				return o;
-			}
+			GameObject src = original as GameObject ?? (original as Component).go;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			var pairs = new List<(Component, Component)>();
-			root = CloneTree(src, map, pairs);
+			GameObject root = CloneTree(src, map, pairs);
 			root.objName = src.objName + "(Clone)";
 			foreach (var (a, b) in pairs) Serial.CopyComponent(a, b, map);
 			Transform st = src.transform, rt = root.transform;
-			if (worldStays) { rt.localPosition = st.position; rt.localRotation = st.rotation; rt.localScale = st.lossyScale; }
-			if (parent != null) rt.SetParent(parent, worldStays);
-			return original is GameObject ? root : (Object)map[original];
+			rt.localPosition = st.position; rt.localRotation = st.rotation; rt.localScale = st.lossyScale;
+			Engine.MakeLive(root);
+			return (T)map[original];
 		}
 
 		static GameObject CloneTree(GameObject src, Dictionary<object, object> map, List<(Component, Component)> pairs) {
 			var g = new GameObject(src.objName, false);
-			g.activeSelf_ = src.activeSelf_; g.isStatic = src.isStatic; g.tag = src.tag; g.layer = src.layer;
+			g.activeSelf_ = src.activeSelf_; g.isStatic = src.isStatic; g.tag = src.tag;
 			map[src] = g;
 			foreach (Component c in src.components) {
 				Component n;
@@ -180,7 +150,6 @@ namespace UnityEngine {
 
 	// Data assets; CreateInstance makes one (not part of any scene).
 	public class ScriptableObject : Object {
-		public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+		public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
 	}
 }

@@ -5,15 +5,12 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	[Flags]
-	public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
-	public enum ForceMode2D { Force = 0, Impulse = 1 }
+	public enum RigidbodyConstraints2D { None = 0, FreezeRotation = 4 }
 
 	public class Collider2D : Behaviour {
 		public bool isTrigger;
 		public Vector2 offset;
 		public Rigidbody2D attachedRigidbody => gameObject.GetComponentInParent<Rigidbody2D>(true);
-		public Bounds bounds { get { Physics2D.Shape s = GetShape(); return new Bounds(s.c, s.h * 2); } }
 		internal virtual Physics2D.Shape GetShape() => default;
 	}
 
@@ -48,35 +45,23 @@ namespace UnityEngine {
 		public Vector2 velocity;
 		public float angularVelocity; // degrees per second
 		public float gravityScale = 1;
-		public float mass = 1;
 		public bool isKinematic;
 		public RigidbodyConstraints2D constraints;
 		[NonSerialized] internal Vector2 force;
 		[NonSerialized] internal float torque;
 
-		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) {
-			if (mode == ForceMode2D.Force) this.force += force; else velocity += force / mass;
-		}
-		public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) {
-			if (mode == ForceMode2D.Force) this.torque += torque; else angularVelocity += torque / Inertia() * Mathf.Rad2Deg;
-		}
+		public void AddForce(Vector2 force) { this.force += force; }
+		public void AddTorque(float torque) { this.torque += torque; }
 
-		// Moment of inertia from the first collider of the body (a solid box or disc), else the mass.
+		// Moment of inertia (mass 1) from the first collider of the body (a solid box or disc), else 1.
 		internal float Inertia() {
 			foreach (Collider2D c in GetComponentsInChildren<Collider2D>(true)) {
 				if (c.attachedRigidbody != this) continue;
 				Physics2D.Shape s = c.GetShape();
-				return s.r > 0 ? mass * s.r * s.r / 2 : mass * (s.h.x * s.h.x + s.h.y * s.h.y) / 3;
+				return s.r > 0 ? s.r * s.r / 2 : (s.h.x * s.h.x + s.h.y * s.h.y) / 3;
 			}
-			return mass;
+			return 1;
 		}
-	}
-
-	public class Collision2D {
-		public Collider2D collider { get; internal set; }      // the other collider
-		public Collider2D otherCollider { get; internal set; } // the receiver's own collider
-		public GameObject gameObject => collider.gameObject;
-		public Vector2 relativeVelocity { get; internal set; }
 	}
 
 	public class Physics2D {
@@ -122,15 +107,10 @@ namespace UnityEngine {
 			foreach (var kv in newTriggers) if (!old.ContainsKey(kv.Key)) Both(kv.Value.a, kv.Value.b, "OnTriggerEnter2D");
 			foreach (var kv in old) if (!newTriggers.ContainsKey(kv.Key)) Both(kv.Value.a, kv.Value.b, "OnTriggerExit2D");
 
+			// The receivers here take no argument: the other collider goes with the message.
 			var oldContacts = contacts;
 			contacts = newContacts;
-			foreach (var kv in newContacts) {
-				if (oldContacts.ContainsKey(kv.Key)) continue;
-				(Collider2D a, Collider2D b) = kv.Value;
-				Vector2 va = Velocity(a), vb = Velocity(b);
-				Send(a, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a, relativeVelocity = vb - va });
-				Send(b, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b, relativeVelocity = va - vb });
-			}
+			foreach (var kv in newContacts) if (!oldContacts.ContainsKey(kv.Key)) Both(kv.Value.a, kv.Value.b, "OnCollisionEnter2D");
 			return true;
 		}
 
@@ -138,8 +118,6 @@ namespace UnityEngine {
 			int x = a.GetInstanceID(), y = b.GetInstanceID();
 			return x < y ? ((long)x << 32) | (uint)y : ((long)y << 32) | (uint)x;
 		}
-
-		static Vector2 Velocity(Collider2D c) { Rigidbody2D rb = c ? c.attachedRigidbody : null; return rb != null ? rb.velocity : Vector2.zero; }
 
 		static void Both(Collider2D a, Collider2D b, string message) { Send(a, message, b); Send(b, message, a); }
 
@@ -154,14 +132,12 @@ namespace UnityEngine {
 		static void Move(Rigidbody2D rb, float step, List<Collider2D> cols, Rigidbody2D[] rbs, Dictionary<long, (Collider2D, Collider2D)> touched) {
 			Transform t = rb.transform;
 			if (!rb.isKinematic) {
-				rb.velocity += (gravity * rb.gravityScale + rb.force / rb.mass) * step;
+				rb.velocity += (gravity * rb.gravityScale + rb.force) * step;
 				if (rb.torque != 0) rb.angularVelocity += rb.torque / rb.Inertia() * Mathf.Rad2Deg * step;
 			}
 			rb.force = Vector2.zero; rb.torque = 0;
-			RigidbodyConstraints2D k = rb.constraints;
-			if ((k & RigidbodyConstraints2D.FreezePositionX) != 0) rb.velocity = new Vector2(0, rb.velocity.y);
-			if ((k & RigidbodyConstraints2D.FreezePositionY) != 0) rb.velocity = new Vector2(rb.velocity.x, 0);
-			if ((k & RigidbodyConstraints2D.FreezeRotation) != 0) rb.angularVelocity = 0;
+			bool fixedAngle = rb.constraints == RigidbodyConstraints2D.FreezeRotation;
+			if (fixedAngle) rb.angularVelocity = 0;
 			if (rb.isKinematic) {
 				t.position += (Vector3)(rb.velocity * step);
 				if (rb.angularVelocity != 0) t.Rotate(0, 0, rb.angularVelocity * step);
@@ -202,7 +178,7 @@ namespace UnityEngine {
 
 			// A circle on the ground rolls without slipping: spin and speed meet as the angular momentum
 			// about the contact point of a solid disc is kept (v = (2v - ωr) / 3, then ω = -v / r).
-			if (grounded && (k & RigidbodyConstraints2D.FreezeRotation) == 0) {
+			if (grounded && !fixedAngle) {
 				foreach (Collider2D c in own) {
 					Shape sh = c.GetShape();
 					if (sh.r <= 0) continue;

@@ -21,7 +21,6 @@ namespace UnityEngine {
 				if (p.Length == 3 && p[1].Length == 1) data[Unescape(p[0])] = (p[1][0], Unescape(p[2]));
 			}
 		}
-		static Dictionary<string, (char type, string value)> Data { get { if (data == null) Open(null); return data; } }
 
 		static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
 		static string Unescape(string s) {
@@ -34,19 +33,19 @@ namespace UnityEngine {
 			return b.ToString();
 		}
 
-		static void Set(string key, char type, string value) { Data[key] = (type, value); Save(); }
-		static string Get(string key, char type) => Data.TryGetValue(key, out var v) && v.type == type ? v.value : null;
+		static void Set(string key, char type, string value) { data[key] = (type, value); Save(); }
+		static string Get(string key, char type) => data.TryGetValue(key, out var v) && v.type == type ? v.value : null;
 
 		public static void SetInt(string key, int value) => Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
 		public static void SetString(string key, string value) => Set(key, 's', value ?? "");
 		public static int GetInt(string key, int defaultValue = 0) => Get(key, 'i') is string s ? int.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
-		public static bool HasKey(string key) => Data.ContainsKey(key);
-		public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
-		public static void DeleteAll() { Data.Clear(); Save(); }
+		public static bool HasKey(string key) => data.ContainsKey(key);
+		public static void DeleteKey(string key) { if (data.Remove(key)) Save(); }
+		public static void DeleteAll() { data.Clear(); Save(); }
 		public static void Save() {
 			var b = new StringBuilder();
-			foreach (var kv in Data) b.Append(Escape(kv.Key)).Append('\t').Append(kv.Value.type).Append('\t').Append(Escape(kv.Value.value)).Append('\n');
+			foreach (var kv in data) b.Append(Escape(kv.Key)).Append('\t').Append(kv.Value.type).Append('\t').Append(Escape(kv.Value.value)).Append('\n');
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
 			File.WriteAllText(path, b.ToString());
 		}

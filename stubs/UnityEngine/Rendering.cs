@@ -2,13 +2,10 @@
 // Texture2D, CanvasRenderer. They hold values only; bounds come from sprite sizes and transforms. No rendering.
 namespace UnityEngine {
 	public sealed class Texture2D : Object {
-		public int width { get; private set; }
-		public int height { get; private set; }
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 	}
 
 	public sealed class Sprite : Object {
-		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 		public Rect textureRect => rect;
 		public Vector2 pivot { get; private set; } // in pixels from the rect's corner
@@ -19,7 +16,7 @@ namespace UnityEngine {
 		Sprite() { }
 		// pivot is normalized (0..1) in the rect, as in Unity.
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
-			new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+			new Sprite { rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
 	}
 
 	public class Renderer : Component {
@@ -41,9 +38,7 @@ namespace UnityEngine {
 	public class MeshRenderer : Renderer { }
 
 	public class CanvasRenderer : Component {
-		Color m_Color = Color.white;
-		public void SetColor(Color color) => m_Color = color;
-		public Color GetColor() => m_Color;
+		public void SetColor(Color color) { } // only drawing would use it
 	}
 
 	public class Camera : Behaviour {
@@ -62,16 +57,6 @@ namespace UnityEngine {
 				}
 				return first;
 			}
-		}
-
-		// Plain orthographic mapping: the view is 2*orthographicSize high around the camera's x, y.
-		public Vector3 ScreenToWorldPoint(Vector3 p) {
-			Vector3 c = transform.position;
-			return new Vector3(c.x + (p.x / Screen.width - 0.5f) * 2 * orthographicSize * aspect, c.y + (p.y / Screen.height - 0.5f) * 2 * orthographicSize, c.z + p.z);
-		}
-		public Vector3 WorldToScreenPoint(Vector3 p) {
-			Vector3 c = transform.position;
-			return new Vector3(((p.x - c.x) / (2 * orthographicSize * aspect) + 0.5f) * Screen.width, ((p.y - c.y) / (2 * orthographicSize) + 0.5f) * Screen.height, p.z - c.z);
 		}
 	}
 }

@@ -3,11 +3,10 @@
 using System;
 
 namespace UnityEngine.SceneManagement {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public struct Scene {
 		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
 	}
 
 	public static class SceneManager {
@@ -15,10 +14,9 @@ namespace UnityEngine.SceneManagement {
 		internal static void Loaded(Scene s) => sceneLoaded?.Invoke(s, LoadSceneMode.Single);
 		internal static void Clear() => sceneLoaded = null;
 
-		public static Scene GetActiveScene() => new Scene { buildIndex = Engine.activeScene, name = Engine.scenes.TryGetValue(Engine.activeScene, out var s) ? s.name : "" };
+		public static Scene GetActiveScene() => new Scene { name = Engine.scenes.TryGetValue(Engine.activeScene, out var s) ? s.name : "" };
 
 		// Loads at the end of the current frame, as Unity does.
-		public static void LoadScene(int sceneBuildIndex) { if (Engine.CanLoad(sceneBuildIndex, sceneBuildIndex.ToString())) Engine.pendingLoad = sceneBuildIndex; }
 		public static void LoadScene(string sceneName) { int i = Engine.SceneIndex(sceneName); if (Engine.CanLoad(i, sceneName)) Engine.pendingLoad = i; }
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Engine.CanLoad(sceneBuildIndex, sceneBuildIndex.ToString()) ? Engine.LoadAsync(sceneBuildIndex) : null;
 		public static AsyncOperation LoadSceneAsync(string sceneName) { int i = Engine.SceneIndex(sceneName); return Engine.CanLoad(i, sceneName) ? Engine.LoadAsync(i) : null; }

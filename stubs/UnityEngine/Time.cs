@@ -5,10 +5,8 @@ namespace UnityEngine {
 		public static float deltaTime => Engine.inFixed ? fixedDeltaTime : Engine.deltaTime;
 		public static float time => (float)Engine.time;
 		public static float unscaledDeltaTime => Engine.frameCount > 0 ? EngineRunner.FrameTime : 0;
-		public static float unscaledTime => (float)Engine.unscaledTime;
 		public static float realtimeSinceStartup => (float)Engine.unscaledTime;
 		public static float timeScale { get; set; } = 1;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static int frameCount => Engine.frameCount;
+		public static float fixedDeltaTime => 0.02f;
 	}
 }

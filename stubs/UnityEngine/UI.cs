@@ -8,11 +8,6 @@ namespace UnityEngine.UI {
 	public abstract class Graphic : MonoBehaviour {
 		[SerializeField] Color m_Color = Color.white;
 		public virtual Color color { get => m_Color; set => m_Color = value; }
-
-		// A graphic always has a CanvasRenderer on its object, as in Unity.
-		protected virtual void Awake() {
-			if (GetComponent<CanvasRenderer>() == null) gameObject.AddComponent<CanvasRenderer>();
-		}
 	}
 
 	public class Text : Graphic {
@@ -26,17 +21,15 @@ namespace UnityEngine.UI {
 		public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
 	}
 
-	public class Selectable : MonoBehaviour {
-		public bool interactable = true;
-	}
+	public class Selectable : MonoBehaviour { }
 
 	public class Button : Selectable, IPointerClickHandler {
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
-		// A click counts only on an active, enabled and interactable button.
+		// A click counts only on an active and enabled button.
 		public virtual void OnPointerClick(PointerEventData eventData) {
-			if (isActiveAndEnabled && interactable) onClick.Invoke();
+			if (isActiveAndEnabled) onClick.Invoke();
 		}
 	}
 

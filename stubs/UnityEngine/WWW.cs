@@ -18,7 +18,7 @@ namespace UnityEngine {
 		volatile bool done;
 		string m_Text = "", m_Error;
 
-		public string url { get; }
+		readonly string url;
 		public bool isDone => done;
 		public string text => done ? m_Text : "";
 		public string error => done ? m_Error : null;

@@ -3,10 +3,9 @@ using UnityEngine;
 namespace LorriDex.Common
 {
 	/// <summary>
-	/// Base of the menus. data is what MenuManager showed the menu with.
+	/// Base of the menus.
 	/// </summary>
 	public class IMenu : MonoBehaviour
 	{
-		public DataProvider data;
 	}
 }

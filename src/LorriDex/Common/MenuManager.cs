@@ -13,7 +13,6 @@ namespace LorriDex.Common
 		public List<IMenu>			menus = new List<IMenu>();	// prefabs, matched by GameObject name
 
 		private static MenuManager	instance;
-		private List<IMenu>			shown = new List<IMenu>();
 		private List<IMenu>			toCloseOnLoad = new List<IMenu>();
 
 		//===Methods===
@@ -48,9 +47,9 @@ namespace LorriDex.Common
 		}
 
 		/// <summary>
-		/// closeOthers closes the menus shown before; keepOnLoad keeps the menu through scene loads;
-		/// closeOnLoad closes it once the next scene is loaded. Returns null when there is no such
-		/// prefab.
+		/// keepOnLoad keeps the menu through scene loads; closeOnLoad closes it once the next scene
+		/// is loaded. Returns null when there is no such prefab. The callers never close others, and
+		/// no menu reads data.
 		/// </summary>
 		public IMenu ShowMenu(string menuName, bool closeOthers, DataProvider data, bool keepOnLoad, bool closeOnLoad)
 		{
@@ -60,17 +59,7 @@ namespace LorriDex.Common
 				Debug.Log("No menu " + menuName);
 				return null;
 			}
-			if (closeOthers)
-			{
-				for (int i = 0; i < shown.Count; i++)
-					if (shown[i] != null)
-						Destroy(shown[i].gameObject);
-				shown.Clear();
-			}
-
 			IMenu menu = Instantiate(prefab);
-			menu.data = data;
-			shown.Add(menu);
 			if (keepOnLoad)
 				DontDestroyOnLoad(menu.gameObject);
 			if (closeOnLoad)
