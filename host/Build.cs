@@ -37,12 +37,14 @@ public static class Build {
 		return UnityEngine.Sprite.Create(new Texture2D(w, h), new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f), 100);
 	}
 
+	static readonly Dictionary<string, AudioClip> clips = new Dictionary<string, AudioClip>();
+
 	/// <summary>
-	/// A silent placeholder clip of that length.
+	/// A silent placeholder clip of that length: one asset a name, the same in every scene.
 	/// </summary>
 	public static AudioClip Clip(string name, float seconds = 1) {
-		AudioClip clip = AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
-		clip.name = name;
+		if (!clips.TryGetValue(name, out AudioClip clip))
+			clips[name] = clip = AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
 		return clip;
 	}
 

@@ -47,7 +47,7 @@ public static class Program {
 			if (field == null)
 				Console.WriteLine("No active input field " + parts[1]);
 			else
-				field.TypeAndEnd(parts.Length > 2 ? parts[2] : "");
+				Handle(() => field.TypeAndEnd(parts.Length > 2 ? parts[2] : ""));
 			EngineRunner.Frame();
 			break;
 		case "key":
@@ -94,9 +94,21 @@ public static class Program {
 	static void Press(GameObject go) {
 		PointerEventData data = new PointerEventData(null);
 		foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>())
-			h.OnPointerDown(data);
+			Handle(() => h.OnPointerDown(data));
 		foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>())
-			h.OnPointerClick(data);
+			Handle(() => h.OnPointerClick(data));
+	}
+
+	/// <summary>
+	/// Runs an event handler; an exception it throws is logged and play goes on, as in the engine.
+	/// </summary>
+	static void Handle(Action handler) {
+		try {
+			handler();
+		}
+		catch (Exception e) {
+			Debug.LogException(e);
+		}
 	}
 
 	public static T Find<T>(string name) where T : Component {

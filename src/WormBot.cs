@@ -125,7 +125,7 @@ public class WormBot : MonoBehaviour {
 		if (advance <= 0) {
 			return true;
 		}
-		return toActivate > 0 && toActivate < (zone.y - myPos.x) / advance + safeTime;
+		return toActivate < (zone.y - myPos.x) / advance + safeTime;
 	}
 
 	/// <summary>

@@ -69,10 +69,12 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void ADeathCostsALifeAndReloadsOrWithNoLivesGoesToTheMap() {
+	public void ADeathCostsALifeAndReloadsWithTheMusicPlayingOnOrWithNoLivesGoesToTheMap() {
 		Worm w = Open(0);
 		Play.Tap();
-		CrawlTo(w, 14.5f); // straight into the axe
+		AudioSource music = MusicPlayer.Instance().GetComponent<AudioSource>();
+		float played = music.time;
+		w.Die(); // as an obstacle's trigger calls it
 		Play.Wait(0.5f);
 		Assert.False(w.gameObject.activeSelf);
 		Assert.NotNull(Find<BrokenWorm>());
@@ -81,9 +83,12 @@ public class GameTests {
 		Assert.Equal("Game", Play.Scene);
 		Assert.Equal("29", Play.Text("lblLives"));
 		Assert.Equal("1", Play.Text("lblDeaths"));
+		Assert.True(music.isPlaying && music.time > played + 2, "the zone's track restarted at " + music.time);
 
-		w = Run(0, 5.6f, () => Set(V.Lives, 0)); // on the spikes, out at 3 s
-		Play.Wait(3.3f);
+		w = Open(0, () => Set(V.Lives, 0));
+		Play.Tap();
+		w.Die();
+		Play.Frame();
 		Assert.False(w.gameObject.activeSelf);
 		Assert.Equal(0, Get<int>(V.Lives));
 		Play.Wait(2.5f);
@@ -94,7 +99,7 @@ public class GameTests {
 	public void BestTimeIsKeptIfBetterAndTheStarRewardIsPaidOnceThenTheLastLevelLeadsToTheOutro() {
 		int[] balance = new int[3];
 		for (int run = 0; run < 3; run++) {
-			Worm w = Open(2, run == 0 ? null : () => Set(V.BestTime, run == 1 ? 41 : 0, "2"));
+			Worm w = Open(11, run == 0 ? null : () => Set(V.BestTime, run == 1 ? 41 : 0, "11"));
 			Play.Tap();
 			if (run == 0)
 				Play.Wait(41); // slower than the star time
@@ -103,10 +108,10 @@ public class GameTests {
 			Assert.True(Play.Active(run == 1 ? "WinMenuStar" : "WinMenu"));
 			Assert.False(Play.Active("Next"));
 			balance[run] = Get<int>(V.Balance);
-			Assert.Equal(run == 0 ? 41 : 0, Get<int>(V.BestTime, -1, "2"));
+			Assert.Equal(run == 0 ? 41 : 0, Get<int>(V.BestTime, -1, "11"));
 		}
-		Assert.Equal(new[] { 0, 150, 0 }, balance);
-		Assert.True(Get<bool>(V.IsLevelOpened, false, "3"));
+		Assert.Equal(new[] { 0, 200, 0 }, balance);
+		Assert.True(Get<bool>(V.IsLevelOpened, false, "12"));
 		Play.Click("Finale");
 		Assert.Equal("Outro", Play.Scene);
 		Assert.True(Get<bool>(V.IsOutroAvaliable));
@@ -308,7 +313,7 @@ public class GameTests {
 		Assert.False(Play.Active("Price2"));
 		Play.Click("Slot3"); // 150: too much
 		Assert.Equal(20, Get<int>(V.Balance));
-		Assert.Equal("20", Play.Text("lblShopBalance"));
+		Assert.Equal("20", Play.Text("lblBalance"));
 		for (int i = 0; i < 3; i++)
 			Play.Click("SkinNext");
 		Assert.Equal(2, shop.currentPage);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using GoogleMobileAds;
 using GoogleMobileAds.Api;
 using LorriDex.Common;
@@ -120,18 +119,13 @@ public class LibraryTests {
 
 	[Fact]
 	public void SplashLogoTracksEnablingAndMixesItsColors() {
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try {
+		string log = Play.Log(() => {
 			Play.Start(null);
 			Play.Frame();
 			ColorMixer mixer = Play.Get<ColorMixer>("Logo");
 			Assert.Equal(new Color(0.5f, 0.9f, 0.8f), mixer.result);
 			mixer.gameObject.SetActive(false);
-		} finally {
-			Console.SetOut(console);
-		}
-		Assert.Matches("Warning: Enabled[\\s\\S]*Warning: Disabled", log.ToString());
+		});
+		Assert.Matches("Warning: Enabled[\\s\\S]*Warning: Disabled", log);
 	}
 }

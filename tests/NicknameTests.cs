@@ -20,10 +20,16 @@ public class NicknameTests {
 		Assert.True(Server.Knows(name));
 		Assert.Equal(name, PlayerPrefs.GetString("PMPNickName"));
 
+		// Another player's first run drawing the same name is given a name of its own.
+		string other = null;
+		PseudoMultiPlayer.Register(name, s => other = s);
+		Play.Wait(0.1f);
+		Assert.NotEqual(name, other);
+
 		Rename("Wormy");
 		Assert.Equal("Wormy", PseudoMultiPlayer.Instance().myName);
 		Assert.Equal("Wormy", PlayerPrefs.GetString("PMPNickName"));
-		Assert.True(Server.Knows("Wormy"));
+		Assert.True(Server.Knows("Wormy") && Server.Knows(other));
 		Assert.False(Server.Knows(name));
 	}
 

@@ -58,4 +58,20 @@ public static class Play {
 	public static string Text(string name) => Get<UnityEngine.UI.Text>(name).text;
 
 	public static bool Active(string name) => Program.Find<Transform>(name) != null;
+
+	/// <summary>
+	/// What the action writes to standard output (Debug's log among it).
+	/// </summary>
+	public static string Log(Action action) {
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try {
+			action();
+		}
+		finally {
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
 }

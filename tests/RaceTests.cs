@@ -121,16 +121,29 @@ public class RaceTests {
 	}
 
 	[Fact]
-	public void TheBotReachesTheFlagAndTheLaterPlayerLosesWithoutPrize() {
+	public void AButtonsExceptionIsLoggedAndPlayGoesOn() {
+		Play.Start("MultiplayerLevel"); // not from the menu: Restart has no server client to ask
+		Play.Wait(0.5f);
+		Assert.Contains("NullReferenceException", Play.Log(() => { Play.Click("Pause"); Play.Click("Restart"); }));
+		Play.Click("Exit");
+		Assert.Equal("MultiplayerMenu", Play.Scene);
+	}
+
+	[Fact]
+	public void TheBotReachesTheFlagUnharmedAndTheLaterPlayerLosesWithoutPrize() {
 		Play.Start("MultiplayerLevel");
-		Play.Wait(1);
+		UnityEngine.Random.InitState(10); // a course whose axes and spikes strike as the bot comes
+		Play.Frame();
 		WormBot bot = Play.Get<WormBot>("Bot");
+		bot.stupidity = 0;
+		Play.Wait(1);
 		Flag flag = Play.Get<Flag>("Flag");
 		Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<MultiplayerBlock>().Length);
 		Assert.Equal(flag.transform.position.x, bot.targetDist);
 		for (int i = 0; i < 120 && bot.enabled; i++)
 			Play.Wait(1);
 		Assert.False(bot.enabled);
+		Assert.Equal("0", Play.Text("lblDeathEnemy"));
 		Assert.True(bot.transform.position.x > flag.transform.position.x - 1);
 		Assert.Equal("2", Play.Text("lblPlace"));
 

@@ -11,7 +11,6 @@ public class StartTests {
 			Play.Tap();
 	}
 
-	// A new launch that keeps the prefs file of the last one.
 	[Fact]
 	public void MainMenuPlaysMusicShowsEarnedButtonsAndPlayGoesToIntroOrMap() {
 		Play.Start("FirstScene");
@@ -135,6 +134,7 @@ public class StartTests {
 		Assert.Equal("FirstScene", Play.Scene);
 	}
 
+	// A new launch that keeps the prefs file of the last one.
 	[Fact]
 	public void SwitchesMuteAndStayMutedOnTheNextRun() {
 		string prefs = System.IO.Path.GetTempFileName();
@@ -144,13 +144,13 @@ public class StartTests {
 		Play.Click("Music");
 		Play.Click("Sound");
 		Assert.Equal(0, music.volume);
-		Assert.Same(Play.Get<SwitchMusic>("Music").disabledSprite, Play.Get<UnityEngine.UI.Image>("Music").sprite);
+		Assert.Equal("musicOff", Play.Get<UnityEngine.UI.Image>("Music").sprite.name);
 
 		Play.Start("FirstScene", prefs);
 		Play.Frame();
 		Assert.Equal(0, MusicPlayer.Instance().GetComponent<AudioSource>().volume);
 		Assert.Equal(0, SFXPlayer.Instance().Play(SFXLibrary.instance.yesSFX).volume);
-		Assert.Same(Play.Get<SwitchSFX>("Sound").disabledSprite, Play.Get<UnityEngine.UI.Image>("Sound").sprite);
+		Assert.Equal("soundOff", Play.Get<UnityEngine.UI.Image>("Sound").sprite.name);
 		Play.Click("Music");
 		Assert.Equal(1, MusicPlayer.Instance().GetComponent<AudioSource>().volume);
 	}

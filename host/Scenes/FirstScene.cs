@@ -19,14 +19,14 @@ public static partial class Scenes {
 		Button music = Build.Button("Music", canvas);
 		SwitchMusic sm = music.gameObject.AddComponent<SwitchMusic>();
 		sm.btn = music.GetComponent<Image>();
-		sm.enabledSprite = Build.Sprite();
-		sm.disabledSprite = Build.Sprite();
+		sm.enabledSprite = MapSprite("musicOn");
+		sm.disabledSprite = MapSprite("musicOff");
 		music.onClick.AddListener(sm.Switch);
 		Button sound = Build.Button("Sound", canvas);
 		SwitchSFX ss = sound.gameObject.AddComponent<SwitchSFX>();
 		ss.btn = sound.GetComponent<Image>();
-		ss.enabledSprite = Build.Sprite();
-		ss.disabledSprite = Build.Sprite();
+		ss.enabledSprite = MapSprite("soundOn");
+		ss.disabledSprite = MapSprite("soundOff");
 		sound.onClick.AddListener(ss.Switch);
 
 		Button stegoButton = Build.Button("Stego", canvas);

@@ -92,7 +92,7 @@ public static partial class Scenes {
 		shop.skins = skins;
 		shop.enabledColor = Color.white;
 		shop.disabledColor = new Color(0.5f, 0.5f, 0.5f, 1);
-		shop.lblBalance = Build.Label("lblShopBalance", panel.transform);
+		shop.lblBalance = gc.lblBalance;
 		shop.btnPrev = Build.Button("SkinPrev", panel.transform, shop.Prev).GetComponent<Image>();
 		shop.btnNext = Build.Button("SkinNext", panel.transform, shop.Next).GetComponent<Image>();
 		ScrollRect list = Build.Ui("SkinList", panel.transform).AddComponent<ScrollRect>();
@@ -113,7 +113,7 @@ public static partial class Scenes {
 		}
 		Build.Button("CloseShop", panel.transform, () => panel.SetActive(false));
 		panel.SetActive(false);
-		Build.Button("Skins", bottom, () => { panel.SetActive(true); shop.lblBalance.text = gc.lblBalance.text; });
+		Build.Button("Skins", bottom, () => panel.SetActive(true));
 		return shop;
 	}
 

@@ -233,14 +233,27 @@ public static partial class Scenes {
 	}
 
 	/// <summary>
-	/// Three levels over two zones placing every obstacle, a stop for the tank and the finish.
+	/// Twelve levels over two zones, one for each icon of the map: the first three place every
+	/// obstacle, a stop for the tank and the finish; the later ones reuse their courses.
 	/// </summary>
 	static List<LevelData> GameLevels(Dictionary<string, GameObject> p) {
 		TileEditor.TileType o = TileEditor.TileType.Obstacle, stop = TileEditor.TileType.StopTank, fin = TileEditor.TileType.Finish;
+		ObstacleParams[] a = { Cell(o, 6, p["Spikes"]), Cell(o, 10, p["Conveyor"]), Cell(o, 15, p["Axe"]), Cell(stop, 18), Cell(fin, 22) };
+		ObstacleParams[] b = { Cell(o, 12, p["Mole"]), Cell(o, 20, p["Rock"]), Cell(stop, 24), Cell(fin, 28) };
+		ObstacleParams[] c = { Cell(o, 8, p["Crane"]), Cell(o, 16, p["MolePlasma"]), Cell(o, 24, p["MoleBone"]), Cell(stop, 28), Cell(fin, 32) };
 		return new List<LevelData> {
-			Level(0, 20, 50, 11, 24, Cell(o, 6, p["Spikes"]), Cell(o, 10, p["Conveyor"]), Cell(o, 15, p["Axe"]), Cell(stop, 18), Cell(fin, 22)),
-			Level(0, 30, 100, 22, 30, Cell(o, 12, p["Mole"]), Cell(o, 20, p["Rock"]), Cell(stop, 24), Cell(fin, 28)),
-			Level(1, 40, 150, 33, 34, Cell(o, 8, p["Crane"]), Cell(o, 16, p["MolePlasma"]), Cell(o, 24, p["MoleBone"]), Cell(stop, 28), Cell(fin, 32)),
+			Level(0, 20, 50, 11, 24, a),
+			Level(0, 30, 100, 22, 30, b),
+			Level(1, 40, 150, 33, 34, c),
+			Level(1, 20, 60, 44, 24, a),
+			Level(1, 30, 110, 55, 30, b),
+			Level(0, 40, 160, 66, 34, c),
+			Level(0, 18, 70, 77, 24, a),
+			Level(1, 28, 120, 88, 30, b),
+			Level(1, 38, 170, 99, 34, c),
+			Level(0, 18, 80, 110, 24, a),
+			Level(0, 28, 130, 121, 30, b),
+			Level(1, 38, 200, 132, 34, c),
 		};
 	}
 }

@@ -90,8 +90,11 @@ public class GameServer {
 			switch (action) {
 			case "user":
 				if (string.IsNullOrEmpty(name)) return "error: no name";
-				if (me == null) players.Add(new Player { name = name });
-				return name;
+				// A name another player holds: a free variant, the name with a number after it.
+				string free = name;
+				for (int n = 2; players.Exists(p => p.name == free); n++) free = name + n;
+				players.Add(new Player { name = free });
+				return free;
 			case "change_name":
 				string oldName = args["old_name"] ?? "", newName = args["new_name"];
 				if (string.IsNullOrEmpty(newName)) return "error: no new_name";

@@ -52,7 +52,7 @@ namespace UnityEngine {
 			objects.Clear(); comps.Clear(); routines.Clear(); invokes.Clear(); destroyQueue.Clear(); loads.Clear(); deferred.Clear(); scenes.Clear();
 			time = unscaledTime = fixedAcc = 0; deltaTime = 0; frameCount = 0; activeScene = pendingLoad = -1; building = inFixed = false;
 			Time.timeScale = 1;
-			Input.Reset(); Random.InitState(0); SceneManager.Clear();
+			Input.Reset(); Random.InitState(new System.Random().Next()); SceneManager.Clear();
 			Application.platform_ = RuntimePlatform.LinuxPlayer;
 			PlayerPrefs.Open(prefsPath);
 		}

@@ -118,7 +118,7 @@ namespace UnityEngine {
 		public Vector3 size => extents * 2;
 	}
 
-	// One seedable generator shared by the engine; EngineRunner.Reset reseeds it.
+	// One seedable generator shared by the engine; EngineRunner.Reset seeds it at random, as a launch does.
 	public static class Random {
 		static System.Random rng = new System.Random(0);
 		public static void InitState(int seed) { rng = new System.Random(seed); }
