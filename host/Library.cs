@@ -3,15 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using GoogleMobileAds.Api;
 using LorriDex.Common;
 using SimpleJSON;
 using UnityEngine;
 using ValriZo;
 
 public static class Library {
-
-	public const string AppId = "ca-app-pub-0000000000000000~0000000000";
 
 	public static void Run() {
 		// The example's vector strings use '.' decimals, which float.Parse reads by the current culture.
@@ -23,6 +20,8 @@ public static class Library {
 		Console.WriteLine("JSON Serialize: " + Bytes(tree) + " bytes");
 		JSONNode missing = tree["missing"];
 		Console.WriteLine("Missing key reads as null: " + (missing == null) + ", keys still " + tree.Count);
+		tree.Remove("shop");
+		Console.WriteLine("Remove \"shop\": keys now " + tree.Count);
 
 		Console.WriteLine("GetArrayString: " + DebugUtils.GetArrayString("lives ", new[] { 30, 29, 28 }));
 		Console.WriteLine("GetArrayString: " + DebugUtils.GetArrayString("skins: ", new List<string> { "green", "red" }, ", "));
@@ -37,7 +36,7 @@ public static class Library {
 		Console.WriteLine("Updater every 0.25 s for 2 s: " + Updates(0.25f, 2) + " calls");
 		Console.WriteLine("Updater every frame for 1 s: " + Updates(0, 1) + " calls");
 
-		MobileAds.Initialize(AppId);
+		AdsController.Instance();
 		Console.WriteLine("Ads SDK started: " + GoogleMobileAds.MobileAdsClient.Initialized);
 	}
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using GoogleMobileAds;
-using GoogleMobileAds.Api;
 using LorriDex.Common;
 using SimpleJSON;
 using UnityEngine;
@@ -109,12 +108,12 @@ public class LibraryTests {
 	}
 
 	[Fact]
-	public void MobileAdsInitializeReachesTheFactorysClient() {
+	public void TheAdsControllerStartsTheSdkThroughTheFactorysClient() {
 		Play.Start(null);
 		Assert.False(MobileAdsClient.Initialized);
-		MobileAds.Initialize(Library.AppId);
+		AdsController.Instance();
 		Assert.True(MobileAdsClient.Initialized);
-		Assert.Equal(Library.AppId, MobileAdsClient.AppId);
+		Assert.StartsWith("ca-app-pub-", MobileAdsClient.AppId);
 	}
 
 	[Fact]

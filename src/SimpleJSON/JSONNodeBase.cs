@@ -43,8 +43,6 @@ namespace SimpleJSON
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(JSONNode a, object b) { return !(a == b); }
-		public override bool Equals(object obj) { return ReferenceEquals(this, obj); }
-		public override int GetHashCode() { return base.GetHashCode(); }
 
 		/// <summary>
 		/// Escapes quotes, backslashes and control characters for a JSON string.

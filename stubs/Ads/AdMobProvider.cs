@@ -1,5 +1,5 @@
 // Stand-in for the ad network's provider (Google Mobile Ads): always ready, every ad counts as
-// watched at once, banners do nothing. Nothing is shown.
+// watched at once, and a banner only logs. Nothing is shown.
 using UnityEngine;
 
 public class AdMobProvider : AdsProvider

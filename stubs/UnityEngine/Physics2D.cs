@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum RigidbodyConstraints2D { None = 0, FreezeRotation = 4 }
+	public enum RigidbodyConstraints2D { FreezeRotation = 4 }
 
 	public class Collider2D : Behaviour {
 		public bool isTrigger;

@@ -43,7 +43,6 @@ namespace UnityEngine {
 
 	public class Camera : Behaviour {
 		public float orthographicSize = 5;
-		public bool orthographic = true;
 		public float aspect => (float)Screen.width / Screen.height;
 
 		// The first enabled live camera tagged MainCamera, else the first enabled live camera.

@@ -19,7 +19,6 @@ namespace UnityEngine {
 		string m_Text = "", m_Error;
 
 		readonly string url;
-		public bool isDone => done;
 		public string text => done ? m_Text : "";
 		public string error => done ? m_Error : null;
 
