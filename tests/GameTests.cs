@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -282,20 +281,12 @@ public class GameTests {
 
 	[Fact]
 	public void EveryTenthDeathAsksForTheLargeBanner() {
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Worm w = Open(0);
-		try {
-			Console.SetOut(log);
-			for (int i = 1; i <= 10; i++) {
-				Play.Get<Worm>("Worm").Die();
-				Set(V.DeathSeries, 0);
-				Assert.Equal(i == 10, log.ToString().Contains("Large banner shown"));
-				Play.Wait(2.1f);
-			}
-		}
-		finally {
-			Console.SetOut(console);
+		Open(0);
+		for (int i = 1; i <= 10; i++) {
+			string log = Play.Log(() => Play.Get<Worm>("Worm").Die());
+			Set(V.DeathSeries, 0);
+			Assert.Equal(i == 10, log.Contains("Large banner shown"));
+			Play.Wait(2.1f);
 		}
 	}
 
