@@ -64,7 +64,7 @@ public class Axe : Obstacle
 
         // Volume falls as 1/(1+distance). A distance of 9 gives 0.1, and anything quieter is
         // muted.
-        float vol = 1.0f / (1.0f + 1.0f * ((target.position - transform.position).magnitude));
+        float vol = target == null ? 0.0f : 1.0f / (1.0f + 1.0f * ((target.position - transform.position).magnitude));
         if (vol < 0.1f)
         {
             vol = 0.0f;

@@ -39,8 +39,8 @@ public class Cargo : MonoBehaviour
 
     private void OnCollisionEnter2D()
     {
-        // Contacts while still hanging make no sound and do not start fading.
-        if (rb.isKinematic)
+        // Contacts while still hanging, or once fading, make no sound and do not start fading.
+        if (rb.isKinematic || safe)
         {
             return;
         }

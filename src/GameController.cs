@@ -160,8 +160,8 @@ public class GameController : MonoBehaviour {
 	public void Restart() {
 		MonoSingleton<SFXPlayer>.Instance().Play(SFXLibrary.instance.tapSFX[Random.Range(0,SFXLibrary.instance.tapSFX.Count)]);
 		int lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives,30);
-		// With no lives left, restarting goes to level select instead.
-		if (lives>0) {
+		// With no lives left, and lives not infinite, restarting goes to level select instead.
+		if (lives>0 || MyPlayerPrefs.GetValue<bool>(MyPlayerPrefs.Variables.IsInfinityLives, false)) {
 			SceneManager.LoadScene(SceneManager.GetActiveScene().name);
 		}
 		else {
@@ -170,7 +170,7 @@ public class GameController : MonoBehaviour {
 	}
 	public void RestartOnDeath() {
 		int lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives,30);
-		if (lives>0) {
+		if (lives>0 || MyPlayerPrefs.GetValue<bool>(MyPlayerPrefs.Variables.IsInfinityLives, false)) {
 			SceneManager.LoadScene(SceneManager.GetActiveScene().name);
 		}
 		else {
@@ -321,7 +321,7 @@ public class GameController : MonoBehaviour {
 			}
 			MyPlayerPrefs.SetValue<int>(MyPlayerPrefs.Variables.CurrentLevel, currentLevel);
 			int lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives,30);
-			if (lives>0) {
+			if (lives>0 || MyPlayerPrefs.GetValue<bool>(MyPlayerPrefs.Variables.IsInfinityLives, false)) {
 				SceneManager.LoadScene(SceneManager.GetActiveScene().name);
 			}
 			else {

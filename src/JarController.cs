@@ -226,13 +226,16 @@ public class JarController : MonoBehaviour
 		}
 		int _lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives, Settings.maxLives);
 		// Finite lives are added only when the player does not already have infinite lives; the
-		// 10000 value itself is never added to the stored count.
+		// 10000 value itself is never added to the stored count, it turns infinite lives on as the
+		// map does for bought ones, and the count they store is kept.
 		if (lives < 10000) {
 			if (!infinity)
 				_lives += lives;
 		} else {
 			imgInfinity.gameObject.SetActive (true);
 			lblLivesPrize.text = string.Empty;
+			FindObjectOfType<LevelSelect> ().InfinityLives ();
+			_lives = MyPlayerPrefs.GetValue<int> (MyPlayerPrefs.Variables.Lives, _lives);
 		}
 		MyPlayerPrefs.SetValue<int> (MyPlayerPrefs.Variables.Lives, _lives);
 		int _coins = MyPlayerPrefs.GetValue<int> (MyPlayerPrefs.Variables.Balance);

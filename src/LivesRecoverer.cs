@@ -106,9 +106,9 @@ public class LivesRecoverer : MonoBehaviour
 
             if (addLives > 0)
             {
-                // The timer is reset to now, so the leftover seconds are dropped and the next life
-                // takes a full interval again.
-                liveTimer = DateTime.Now;
+                // The timer is moved on by the whole intervals counted, so the leftover seconds count
+                // towards the next life, as the countdown shows.
+                liveTimer = DateTime.Now.AddSeconds(-totalSeconds);
                 MyPlayerPrefs.SetValue<string>(MyPlayerPrefs.Variables.LastTimeStamp, liveTimer.ToString());
             }
 

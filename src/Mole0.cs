@@ -99,9 +99,12 @@ public class Mole0 : Obstacle
 	public void Hide ()
 	{
 		CancelInvoke ("Play");
-		// Hiding from idle can start at once; from attack it is deferred through the hide flag.
+		// Hiding from idle starts at once, with the stones; from attack it is deferred until the
+		// attack loop ends. Either way the hide flag is set.
 		if (anim.animation.lastAnimationName.Equals (anim.animation.animationNames [0])) {
 			anim.animation.Play (anim.animation.animationNames [2], -1);
+			stones.SetActive (true);
+			hide = true;
 		} else {
 			hide = true;
 		}

@@ -24,8 +24,11 @@ public class MultiplayerMenu : MonoBehaviour {
 
 	void OnRandomUsersFound(List<PseudoUser> users)
 	{
+		// With no user found the wait is over, and Play can be pressed again.
 		if (users.Count < 1)
 		{
+			StopAllCoroutines();
+			starting = false;
 			return;
 		}
 		opponent = users[0];
@@ -75,8 +78,7 @@ public class MultiplayerMenu : MonoBehaviour {
 		opponent = null;
 		PseudoMultiPlayer.GetRandomUsers(1, OnRandomUsersFound);
 		loadingWorm.Play("LoadingWorm");
-		// Waits until a user is returned; an empty result leaves opponent null, so the wait goes
-		// on.
+		// Waits until a user is returned; an empty result stops this coroutine.
 		while (opponent == null)
 			yield return null;
 		PlayerPrefs.SetString("Opponent", opponent.name);

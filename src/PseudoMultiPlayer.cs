@@ -88,7 +88,7 @@ public class PseudoMultiPlayer : MonoBehaviour, UserNameValidator
     }
 
     /// <summary>
-    /// Each line becomes one trimmed entry, blank lines included. Returns the number of lines read.
+    /// Each non-blank line becomes one trimmed entry. Returns the number of lines read.
     /// </summary>
     int ReadFromAsset(TextAsset asset)
     {
@@ -100,7 +100,8 @@ public class PseudoMultiPlayer : MonoBehaviour, UserNameValidator
 
         for (int i = 0; i < lines.Length; i++)
         {
-            names.Add(lines[i].Trim());
+            if (lines[i].Trim() != string.Empty)
+                names.Add(lines[i].Trim());
         }
 
         return lines.Length;
@@ -287,14 +288,13 @@ public class PseudoMultiPlayer : MonoBehaviour, UserNameValidator
             }
         }
 
-        for (int i = 0; i < lines.Count && i < count; i++)
+        for (int i = 0; (useLocalDB || i < lines.Count) && i < count; i++)
         {
             var n = string.Empty;
             var s = Random.Range(0, 10000);
             var p = Random.Range(0, 1000);
 
-            // On a request error, the response lines only set how many entries there are. Each
-            // name comes from GetRandomNick.
+            // On a request error, count entries are made, each name from GetRandomNick.
             if (useLocalDB)
                 n = GetRandomNick();
             else
@@ -406,7 +406,7 @@ public class PseudoMultiPlayer : MonoBehaviour, UserNameValidator
     }
 
     /// <summary>
-    /// Each row is {key, value}. A null or empty array yields "".
+    /// Each row is {key, value}; values are URL-escaped. A null or empty array yields "".
     /// </summary>
     static string GetArgs(string[,] args = null)
     {
@@ -415,7 +415,7 @@ public class PseudoMultiPlayer : MonoBehaviour, UserNameValidator
         {
             for(int i = 0; i < args.GetLength(0); i++)
             {
-                s += string.Format("&{0}={1}", args[i,0], args[i,1]);
+                s += string.Format("&{0}={1}", args[i,0], System.Uri.EscapeDataString(args[i,1] ?? string.Empty));
             }
         }
 

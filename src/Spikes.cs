@@ -160,7 +160,7 @@ public class Spikes : Obstacle
     {
         if (!activated)
         {
-            return preDelay;
+            return preDelay + offTime;
         }
 
         if (!started)

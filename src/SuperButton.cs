@@ -26,9 +26,10 @@ public class SuperButton : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        // The scale is re-read on every press, so a later scale change is restored correctly. The
-        // press shrinks the button to 90%.
-        scale = transform.localScale;
+        // The scale is re-read on every press that does not find the button still shrunk, so a
+        // later scale change is restored correctly. The press shrinks the button to 90%.
+        if (transform.localScale != 0.9f * scale)
+            scale = transform.localScale;
         transform.localScale = 0.9f * scale;
         startPos = eventData.position;
         draggedDist = 0;

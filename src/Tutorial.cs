@@ -192,6 +192,8 @@ public class Tutorial : MonoBehaviour
         if (mole.animation.lastAnimationName.Equals(mole.animation.animationNames[0]))
         {
             mole.animation.Play(mole.animation.animationNames[2], -1);
+            stones.SetActive(true);
+            hide = true;
         }
         else
         {

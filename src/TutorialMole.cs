@@ -15,8 +15,8 @@ public class TutorialMole : MonoBehaviour
     void Start()
     {
         anim = GetComponent<UnityArmatureComponent>();
-        // Only the loop-complete event is registered here.
         anim.AddEventListener(EventObject.LOOP_COMPLETE, OnComplete);
+        anim.AddEventListener(EventObject.START, OnStart);
 
         anim.animation.Play(anim.animation.animationNames[0], -1);
     }

@@ -92,6 +92,12 @@ public class GameTests {
 		Assert.Equal(0, Get<int>(V.Lives));
 		Play.Wait(2.5f);
 		Assert.Equal("LevelSelect", Play.Scene);
+
+		w = Open(0, () => { Set(V.Lives, 0); Set(V.IsInfinityLives, true); });
+		Play.Tap();
+		w.Die();
+		Play.Wait(2.5f);
+		Assert.Equal("Game", Play.Scene);
 	}
 
 	[Fact]

@@ -20,6 +20,14 @@ public class LeaderBoardTests {
 		Play.Wait(0.1f);
 		Assert.Equal("Name Champion exists. Name changed to " + me, Play.Text("lblCaution"));
 		Assert.Equal(me, PlayerPrefs.GetString("Nickname"));
+		Server.Down(() => {
+			Play.Click("Nickname");
+			Play.Get<UnityEngine.UI.InputField>("Nickname").TypeAndEnd("Wormy");
+			Play.Wait(0.1f);
+		});
+		Assert.Equal("Network problem", Play.Text("lblCaution"));
+		Assert.Equal(me, PlayerPrefs.GetString("Nickname"));
+		Assert.Equal(me, GameCore.LeaderBoard.LeaderBoard.instance.myName);
 
 		Play.Click("Play");
 		Assert.False(Play.Active("pnlMain"));

@@ -166,6 +166,16 @@ public class LevelMapTests {
 			Assert.Equal(lives, Get<int>(V.Lives));
 			Assert.InRange(Get<int>(V.Balance) - coins, 15, 30);
 		}
+
+		// A jar whose reward is infinite lives turns them on.
+		Reload(() => Set(V.IsInfinityLives, false));
+		JarController jar = Play.Get<JarController>("JarController");
+		jar.rewards.Add(new JarController.JarReward { lives = 10000, standAnim = 2, openAnim = 3 });
+		jar.ShowTakePrizePanel(3);
+		Play.Click("BtnOpenJar");
+		Assert.True(Get<bool>(V.IsInfinityLives) && LivesRecoverer.Instance().infinitLives);
+		Assert.Equal(9999, Get<int>(V.Lives));
+		Assert.True(Play.Active("imgInfinity") && Play.Active("imgPrizeInfinity"));
 	}
 
 	[Fact]
@@ -174,7 +184,12 @@ public class LevelMapTests {
 		Play.Click("BtnShop");
 		Play.Wait(0.1f);
 		Assert.Equal("$4.99", Play.Text("lblPrice800coins"));
+		// A press that ends in neither a click nor an exit leaves the next one the button's size.
+		Transform button = Play.Get<Transform>("Btn800Coins");
+		Vector3 size = button.localScale;
+		Play.Get<SuperButton>("Btn800Coins").OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
 		Play.Click("Btn800Coins");
+		Assert.Equal(size, button.localScale);
 		Assert.NotNull(IAPController.Instance().onPurchaseComplete);
 		Assert.Equal(0, Get<int>(V.Balance));
 		Assert.Equal("0", Play.Text("lblBalance"));

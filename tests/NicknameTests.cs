@@ -31,6 +31,10 @@ public class NicknameTests {
 		Assert.Equal("Wormy", PlayerPrefs.GetString("PMPNickName"));
 		Assert.True(Server.Knows("Wormy") && Server.Knows(other));
 		Assert.False(Server.Knows(name));
+
+		Rename("Tom&Jerry");
+		Assert.Equal("Tom&Jerry", PseudoMultiPlayer.Instance().myName);
+		Assert.True(Server.Knows("Tom&Jerry"));
 	}
 
 	[Fact]
@@ -50,13 +54,21 @@ public class NicknameTests {
 	}
 
 	[Fact]
-	public void WithoutTheServerTheFirstRunTakesALocalNick() {
+	public void WithoutTheServerTheFirstRunTakesALocalNickAndPlayRacesALocalOne() {
 		string name = null;
+		System.Collections.Generic.List<PseudoUser> users = null;
 		Server.Down(() => {
 			Play.Start("MultiplayerMenu");
 			Play.Wait(0.1f);
 			name = PseudoMultiPlayer.Instance().myName;
+			PseudoMultiPlayer.GetRandomUsers(200, u => users = u); // the names asset ends with a newline
+			Play.Wait(0.1f);
+			Play.Click("Play");
+			Play.Wait(0.5f);
+			Assert.Equal("MultiplayerLevel", Play.Scene);
 		});
+		Assert.Equal(200, users.Count);
+		Assert.DoesNotContain(users, u => string.IsNullOrEmpty(u.name));
 		Assert.False(string.IsNullOrEmpty(name));
 		Assert.Equal(name, PlayerPrefs.GetString("PMPNickName"));
 		Assert.False(Server.Knows(name));

@@ -45,6 +45,18 @@ public class RaceTests {
 
 	[Fact]
 	public void MenuPlayFindsAnOpponentAndLoadsTheRaceExitLeaves() {
+		// With no other player the search ends, and Play can be pressed again.
+		Play.Start("MultiplayerMenu");
+		PseudoMultiPlayer.Instance().gameKey = "Alone";
+		Play.Wait(0.5f);
+		Play.Click("Play");
+		Play.Wait(0.5f);
+		Assert.Equal("MultiplayerMenu", Play.Scene);
+		Server.Ask("action=user&name=Rival", "Alone");
+		Play.Click("Play");
+		Play.Wait(0.5f);
+		Assert.Equal("MultiplayerLevel", Play.Scene);
+
 		Server.Ask("action=user&name=Rival", "Menu");
 		EnterRace("Menu");
 		Assert.Equal("Rival", Play.Text("BotName"));

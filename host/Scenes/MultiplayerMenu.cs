@@ -4,8 +4,8 @@ using UnityEngine.UI;
 
 public static partial class Scenes {
 
-	// The names asset of the nickname generators (PseudoMultiPlayer.db, NickDB.db).
-	const string RaceNames = "Alex\nBoris\nCarlos\nDmitry\nEmma\nFrank\nGleb\nHugo\nIvan\nJack\nKlaus\nLeon\nMax\nNorton\nOscar";
+	// The names asset of the nickname generators (PseudoMultiPlayer.db, NickDB.db), a file of lines.
+	const string RaceNames = "Alex\nBoris\nCarlos\nDmitry\nEmma\nFrank\nGleb\nHugo\nIvan\nJack\nKlaus\nLeon\nMax\nNorton\nOscar\n";
 
 	/// <summary>
 	/// The race's lobby: Play asks the game server for an opponent. The nickname singleton

@@ -280,7 +280,7 @@ namespace SimpleJSON
 			{
 				if (s.Length > 3) s += ", ";
 				s += "\n" + sPrefix;
-				s += string.Format("\"{0}\": {1}", N.Key, N.Value.ToJSON(prefix + 1));
+				s += string.Format("\"{0}\": {1}", JSONNode.Escape(N.Key), N.Value.ToJSON(prefix + 1));
 			}
 			s += "\n" + sPrefix + "}";
 			return s;

@@ -126,6 +126,7 @@ namespace GameCore.LeaderBoard
             if (!string.IsNullOrEmpty(www.error))
             {
                 yourPlace.text = "Connection problem";
+                www.Dispose();
                 yield break;
             }
 
@@ -166,6 +167,7 @@ namespace GameCore.LeaderBoard
             if (!string.IsNullOrEmpty(www.error))
             {
                 yourPlace.text = "Connection problem";
+                www.Dispose();
                 yield break;
             }
 

@@ -169,6 +169,12 @@ namespace GameCore.LeaderBoard
             yield return www;
 
             string resultName = www.text;
+            // A failed request changes nothing: the old name stays.
+            bool failed = !string.IsNullOrEmpty(www.error);
+            if (failed)
+            {
+                resultName = oldName;
+            }
             if (debugLog)
             {
                 Debug.Log("resultName = " + resultName);
@@ -182,7 +188,7 @@ namespace GameCore.LeaderBoard
                 if (lblCaution)
                 {
                     lblCaution.gameObject.SetActive(true);
-                    lblCaution.text = "Name " + newName + " exists. Name changed to " + resultName;
+                    lblCaution.text = failed ? "Network problem" : "Name " + newName + " exists. Name changed to " + resultName;
                 }
             }
             else

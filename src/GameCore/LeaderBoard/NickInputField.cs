@@ -64,9 +64,9 @@ namespace GameCore.LeaderBoard
             else
             {
                 inpField.textComponent.gameObject.SetActive(false);
-                lblCaution.text = "Not more than " + maxChars + " chars";
                 if (lblCaution)
                 {
+                    lblCaution.text = "Not more than " + maxChars + " chars";
                     lblCaution.gameObject.SetActive(true);
                 }
             }
@@ -78,8 +78,11 @@ namespace GameCore.LeaderBoard
             if (index == maxChars)
             {
 				inpField.textComponent.gameObject.SetActive(false);
-                lblCaution.text = "Not more than " + maxChars + " chars";
-                lblCaution.gameObject.SetActive(true);
+                if (lblCaution)
+                {
+                    lblCaution.text = "Not more than " + maxChars + " chars";
+                    lblCaution.gameObject.SetActive(true);
+                }
                 
                 tooLongVal = true;
             }
@@ -125,9 +128,9 @@ namespace GameCore.LeaderBoard
                 inpField.text = value;
                 inpField.textComponent.text = value;
                 inpField.caretPosition = value.Length;
+                inpField.textComponent.gameObject.SetActive(true);
             }
             tooLongVal = false;
-            inpField.textComponent.gameObject.SetActive(true);
             if (lblCaution)
             {
                 lblCaution.gameObject.SetActive(false);

@@ -59,6 +59,11 @@ namespace LorriDex.Common
 			}
 		}
 
+		void OnDestroy()
+		{
+			SceneManager.sceneLoaded -= OnLevelLoaded;
+		}
+
 		void OnLevelLoaded(Scene scene, LoadSceneMode mode)
 		{
 		}
