@@ -95,8 +95,8 @@ public class GameController : MonoBehaviour {
 		int bestTime = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.BestTime,-1,""+currentLevel);
 		int starTime = generator.levelData.starTime;
 		int deaths = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.NumDeath,0,""+currentLevel);
-		// 30 is the starting number of lives when none are saved.
-		int lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives,30);
+		// A player with no saved lives starts with the maximum.
+		int lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives,Settings.maxLives);
 
 
 		if (MyPlayerPrefs.GetValue<bool>(MyPlayerPrefs.Variables.IsInfinityLives, false)) {
@@ -159,7 +159,7 @@ public class GameController : MonoBehaviour {
 	}
 	public void Restart() {
 		MonoSingleton<SFXPlayer>.Instance().Play(SFXLibrary.instance.tapSFX[Random.Range(0,SFXLibrary.instance.tapSFX.Count)]);
-		int lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives,30);
+		int lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives,Settings.maxLives);
 		// With no lives left, and lives not infinite, restarting goes to level select instead.
 		if (lives>0 || MyPlayerPrefs.GetValue<bool>(MyPlayerPrefs.Variables.IsInfinityLives, false)) {
 			SceneManager.LoadScene(SceneManager.GetActiveScene().name);
@@ -169,7 +169,7 @@ public class GameController : MonoBehaviour {
 		}
 	}
 	public void RestartOnDeath() {
-		int lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives,30);
+		int lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives,Settings.maxLives);
 		if (lives>0 || MyPlayerPrefs.GetValue<bool>(MyPlayerPrefs.Variables.IsInfinityLives, false)) {
 			SceneManager.LoadScene(SceneManager.GetActiveScene().name);
 		}
@@ -320,7 +320,7 @@ public class GameController : MonoBehaviour {
 				currentLevel = levels.Count-1;
 			}
 			MyPlayerPrefs.SetValue<int>(MyPlayerPrefs.Variables.CurrentLevel, currentLevel);
-			int lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives,30);
+			int lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives,Settings.maxLives);
 			if (lives>0 || MyPlayerPrefs.GetValue<bool>(MyPlayerPrefs.Variables.IsInfinityLives, false)) {
 				SceneManager.LoadScene(SceneManager.GetActiveScene().name);
 			}
@@ -340,7 +340,7 @@ public class GameController : MonoBehaviour {
 		MyPlayerPrefs.SetValue<int>(MyPlayerPrefs.Variables.NumDeath,deaths,""+currentLevel);
 
 		if (!MyPlayerPrefs.GetValue<bool>(MyPlayerPrefs.Variables.IsInfinityLives, false)) {
-			int lives =  MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives,30);
+			int lives =  MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives,Settings.maxLives);
 			lives--;
 			// Lives never go below zero.
 			if (lives<0) {

@@ -98,7 +98,7 @@ public class LevelSelect : MonoBehaviour
         }
         else
         {
-            if(MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives, 30) <= 0)
+            if(MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives, Settings.maxLives) <= 0)
             {
                 ShowNoLivesPanel();
             }

@@ -37,7 +37,7 @@ public class MultiplayerLevel : MonoBehaviour {
 	{
 		if (!MyPlayerPrefs.GetValue<bool>(MyPlayerPrefs.Variables.IsInfinityLives, false))
 		{
-			int lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives, 30);
+			int lives = MyPlayerPrefs.GetValue<int>(MyPlayerPrefs.Variables.Lives, Settings.maxLives);
 			lives--;
 			if (lives < 0)
 			{
