@@ -154,7 +154,7 @@ public class GameController : MonoBehaviour {
 			time+=Time.deltaTime;
 		}
 		if (lblTimer!=null) {
-			lblTimer.text = ""+SecondsToTime.Convert((int)time);
+			lblTimer.text = SecondsToTime.Convert((int)time);
 		}
 	}
 	public void Restart() {

@@ -43,8 +43,8 @@ public class InGameMenu : IMenu
 	}
 	public void SetData(int levelNum, int lives, int death, int bestTime, int starTime)
 	{
-		lblYourTime.text = "" + SecondsToTime.Convert(bestTime);
-		lblStarTime.text = "" + SecondsToTime.Convert(starTime);
+		lblYourTime.text = SecondsToTime.Convert(bestTime);
+		lblStarTime.text = SecondsToTime.Convert(starTime);
 		lblLevelNum.text = "LEVEL " + levelNum;
 		lblLives.text = "" + lives;
 		lblDeath.text = "" + death;

@@ -66,8 +66,7 @@ public class JarController : MonoBehaviour
 				timeStr = DateTime.Now.AddMinutes(nextJarTime).ToString();
 				MyPlayerPrefs.SetValue<string>(MyPlayerPrefs.Variables.NewJarTime, timeStr);
 			}
-			if (DateTime.TryParse(timeStr, out newJarTimer)) {
-			} else {
+			if (!DateTime.TryParse(timeStr, out newJarTimer)) {
 				newJarTimer = DateTime.Now.AddMinutes(nextJarTime); 
 			}
 			CheckNewJar ();

@@ -281,8 +281,7 @@ public class LevelGenerator : Controller
             }
             else
             {
-                GameObject go = op.prefab;
-                GameObject newGO = Instantiate(go);
+                GameObject newGO = Instantiate(op.prefab);
                 // Keeps the prefab's own y and z, and replaces only x with the cell's centre.
                 Vector3 p = op.prefab.transform.position;
                 p.x = op.coord.x + 0.5f;

@@ -57,7 +57,6 @@ public class MultiplayerLevel : MonoBehaviour {
 		obstacles = FindObjectsOfType<Obstacle>();
 		// The opponent's name was stored by the menu or by Restart before this scene loaded.
 		string lastOpponent = PlayerPrefs.GetString("Opponent", "Master");
-		int lastOpponentScore = PlayerPrefs.GetInt("OpponentScore", 10000);
 		bots[0].GetComponentInChildren<UnityEngine.UI.Text>().text = lastOpponent;
 		// Bot skill is randomised per match.
 		bots[0].stupidity = Random.Range(0f, 0.5f);

@@ -156,7 +156,7 @@ public class ObstacleSpawner : MonoBehaviour
                 sr.sprite = ground;
                 sr.sortingOrder = 0;
 
-                BoxCollider2D col = go.AddComponent<BoxCollider2D>();
+                go.AddComponent<BoxCollider2D>();
 
                 Vector3 pos = new Vector3(i, h, 0);
                 go.transform.position = pos + new Vector3(1, 1, 0);
@@ -184,7 +184,6 @@ public class ObstacleSpawner : MonoBehaviour
             {
                 Sprite sprite = obj.GetComponent<SpriteRenderer>().sprite;
                 float width = sprite.rect.width / sprite.pixelsPerUnit;
-                float height = sprite.rect.height / sprite.pixelsPerUnit;
                 float gap = Random.Range(3f, 10f);
                 Vector3 pos = new Vector3(spawned + gap, obj.transform.position.y, 0);
                 GameObject go = Instantiate(obj);

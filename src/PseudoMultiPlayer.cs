@@ -335,7 +335,6 @@ public class PseudoMultiPlayer : MonoBehaviour, UserNameValidator
             return;
         }
 
-        var field = nif;
         var old = myName;
         // An empty myName means registration has not answered yet.
         if(old == string.Empty)
@@ -347,7 +346,7 @@ public class PseudoMultiPlayer : MonoBehaviour, UserNameValidator
             return;
         }
 
-        string n = field.value;
+        string n = nif.value;
         // An unchanged name needs no request.
         if(n == old)
         {
@@ -358,7 +357,7 @@ public class PseudoMultiPlayer : MonoBehaviour, UserNameValidator
         nif.lblCaution.gameObject.SetActive(true);
         nif.lblCaution.text = "Check name";
 
-        StartCoroutine(ValidateCoroutine(field, onFinish));
+        StartCoroutine(ValidateCoroutine(nif, onFinish));
     }
 
     public IEnumerator ValidateCoroutine(NickInputField inp, System.Action onFinish)

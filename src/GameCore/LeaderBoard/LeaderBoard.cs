@@ -121,7 +121,6 @@ namespace GameCore.LeaderBoard
                 return;
             }
 
-            NickInputField inp = nif;
             string oldName = PlayerPrefs.GetString("Nickname");
 
             if (oldName == string.Empty)
@@ -136,7 +135,7 @@ namespace GameCore.LeaderBoard
                 return;
             }
 
-            string newName = inp.value;
+            string newName = nif.value;
             if (newName == oldName)
             {
                 if (lblCaution)
@@ -157,7 +156,7 @@ namespace GameCore.LeaderBoard
                 lblCaution.text = "Check name";
             }
 
-            StartCoroutine(ValidateCoroutine(inp,onFinish));
+            StartCoroutine(ValidateCoroutine(nif,onFinish));
         }
 
         public IEnumerator ValidateCoroutine(NickInputField inp, System.Action onFinish)
