@@ -45,16 +45,15 @@ public class MultiplayerMenu : MonoBehaviour {
 	public void Resize()
 	{
 		float ratio = (float)Screen.width / Screen.height;
-		float screenHeigth = cam.orthographicSize * 2;
-		float screenWidth = ratio * screenHeigth;
+		float screenHeight = cam.orthographicSize * 2;
+		float screenWidth = ratio * screenHeight;
 		float scale = 1.001f * screenWidth / background.bounds.size.x;
 		background.transform.parent.localScale *= scale;
 		Debug.Log("Screen " + Screen.width + " " + Screen.height + " " + ratio);
-		Debug.Log("Viewport " + (screenHeigth) + " " + (screenWidth));
+		Debug.Log("Viewport " + (screenHeight) + " " + (screenWidth));
 		Debug.Log("Back  " + background.bounds.size.x + " " + background.bounds.size.y + " " + scale);
-		// Despite the name, this is the height after scaling.
-		float bgWidth = background.bounds.size.y;
-		background.transform.parent.position = new Vector3(0, (screenHeigth - bgWidth) / 2, 0);
+		float bgHeight = background.bounds.size.y;
+		background.transform.parent.position = new Vector3(0, (screenHeight - bgHeight) / 2, 0);
 	}
 
 	public void Exit()

@@ -144,7 +144,7 @@ public class PseudoMultiPlayer : MonoBehaviour, UserNameValidator
     static string GetRandomNick()
     {
         string newName = string.Empty;
-        string con = "aeiy";
+        string badEndings = "aeiy";
         if (names.Count == 0 || Random.Range(0, 20) < 5)
         {
             newName = Generate();
@@ -158,7 +158,7 @@ public class PseudoMultiPlayer : MonoBehaviour, UserNameValidator
 
             for (int i = 0; i < 10; i++)
             {
-                if (con.Contains(names[index][names[index].Length - 1].ToString()))
+                if (badEndings.Contains(names[index][names[index].Length - 1].ToString()))
                     index = Random.Range(0, names.Count);
                 else
                     break;

@@ -46,8 +46,8 @@ public class Spikes : Obstacle
     {
         // Volume falls with the horizontal distance from the camera, ratio = 1 / (1 + dx). At dx 0
         // it is 1, at dx 9 it is 0.1, and farther away it drops to silence.
-        var ratioHelper = 1f * Mathf.Abs((Camera.main.transform.position - transform.position).x);
-        var ratio = 1 / (1 + ratioHelper);
+        var distance = 1f * Mathf.Abs((Camera.main.transform.position - transform.position).x);
+        var ratio = 1 / (1 + distance);
         if (ratio < 0.1f) ratio = 0;
         MonoSingleton<SFXPlayer>.Instance().Play(SFXLibrary.instance.spikesSFX[0], false, false, ratio);
 
@@ -57,8 +57,8 @@ public class Spikes : Obstacle
 
     private void Hide()
     {
-        var ratioHelper = 1f * Mathf.Abs((Camera.main.transform.position - transform.position).x);
-        var ratio = 1 / (1 + ratioHelper);
+        var distance = 1f * Mathf.Abs((Camera.main.transform.position - transform.position).x);
+        var ratio = 1 / (1 + distance);
         if (ratio < 0.1f) ratio = 0;
         MonoSingleton<SFXPlayer>.Instance().Play(SFXLibrary.instance.spikesSFX[0], false, false, ratio);
 
@@ -94,8 +94,8 @@ public class Spikes : Obstacle
             // OnTriggerEnter2D.
             hided = false;
 
-            var ratioHelper = 1f * Mathf.Abs((Camera.main.transform.position - transform.position).x);
-            var ratio = 1 / (1 + ratioHelper);
+            var distance = 1f * Mathf.Abs((Camera.main.transform.position - transform.position).x);
+            var ratio = 1 / (1 + distance);
             if (ratio < 0.1f) ratio = 0;
             MonoSingleton<SFXPlayer>.Instance().Play(SFXLibrary.instance.spikesSFX[0], false, false, ratio);
 
@@ -107,8 +107,8 @@ public class Spikes : Obstacle
                 yield return null;
             }
 
-            ratioHelper = 1f * Mathf.Abs((Camera.main.transform.position - transform.position).x);
-            ratio = 1 / (1 + ratioHelper);
+            distance = 1f * Mathf.Abs((Camera.main.transform.position - transform.position).x);
+            ratio = 1 / (1 + distance);
             if (ratio < 0.1f) ratio = 0;
             MonoSingleton<SFXPlayer>.Instance().Play(SFXLibrary.instance.spikesSFX[0], false, false, ratio);
 

@@ -64,7 +64,7 @@ namespace GameCore.LeaderBoard
         public string GetRandomNick()
         {
             string res = string.Empty;
-            string bads = @"aeiy";
+            string badEndings = @"aeiy";
 
             if (names.Count == 0 || UnityEngine.Random.Range(0,20) < 5)
             {
@@ -78,7 +78,7 @@ namespace GameCore.LeaderBoard
             {
                 int i = UnityEngine.Random.Range(0, names.Count);
                 int h = 0;
-                while (h < 10 && bads.Contains(names[i][names[i].Length-1] + ""))
+                while (h < 10 && badEndings.Contains(names[i][names[i].Length-1] + ""))
                 {
                     i = UnityEngine.Random.Range(0, names.Count);
                     ++h;
