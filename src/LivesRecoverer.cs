@@ -138,8 +138,8 @@ public class LivesRecoverer : MonoBehaviour
 
     public void InfinitLives()
     {
-        // Stops by name, which matches the string form of StartCoroutine; it is unclear whether it
-        // stops a Job started by method call.
+        // The name form stops only a Job started by name, not the one Start began; that one sees
+        // infinitLives and refills nothing more.
         StopCoroutine("Job");
         infinitLives = true;
         // Lives are stored as 9999 so checks on the lives count alone still pass.
