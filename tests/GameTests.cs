@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using V = MyPlayerPrefs.Variables;
 
-// Playing a level (jobs 9-14 and the Game scene's parts of 23). The worm's tail starts at x 2; the
-// first tap starts the run; each tap is one move (two moves crawl a 0.25 step).
+// Playing a level: obstacles, boosters, offers, ads, skins and the Game scene's parts. The worm's
+// tail starts at x 2; the first tap starts the run; each tap is one move (two moves crawl a 0.25 step).
 public class GameTests {
 
 	static void Set<T>(V v, T val, string sub = "") => MyPlayerPrefs.SetValue(v, val, sub);

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using V = MyPlayerPrefs.Variables;
 
-// The level map (jobs 5-8): icons, lives refill, the reward jar and the coin shop.
+// The level map: icons, lives refill, the reward jar and the coin shop.
 public class LevelMapTests {
 
 	static void Set<T>(V v, T val, string sub = "") => MyPlayerPrefs.SetValue(v, val, sub);

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using V = MyPlayerPrefs.Variables;
 
-// Jobs 21 and 28: the loading menu and saved progress; the rules of SceneLoader, MyPlayerPrefs and SFXPlayer.
+// The loading menu and saved progress; the rules of SceneLoader, MyPlayerPrefs and SFXPlayer.
 public class LoadSaveTests {
 
 	static bool Loading => Object.FindObjectOfType<LoadingMenu>() != null;

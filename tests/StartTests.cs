@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using V = MyPlayerPrefs.Variables;
 
-// Jobs 2, 3, 4, 15, 20: the main menu, intro, tutorial, outro and sound switches as the host builds them.
+// The main menu, intro, tutorial, outro and sound switches as the host builds them.
 public class StartTests {
 
 	static void Taps(int n) {
