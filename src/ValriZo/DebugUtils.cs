@@ -65,8 +65,7 @@ namespace ValriZo
 			for (int i = 0; i < list.Length; i++)
 			{
 
-				// The upper bound check is always true inside the loop; only i > 0 matters.
-				if (i > 0 && i < list.Length)
+				if (i > 0)
 				{
 					strList += separator;
 				}
@@ -89,7 +88,7 @@ namespace ValriZo
 			for (int i = 0; i < list.Count; i++)
 			{
 				
-				if (i > 0 && i < list.Count)
+				if (i > 0)
 				{
 					strList += separator;
 				}

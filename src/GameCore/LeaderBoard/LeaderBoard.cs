@@ -334,13 +334,11 @@ namespace GameCore.LeaderBoard
 
             List<string> all = new List<string>(text.Split('\n'));
 
-            int _count = count;
-
             string name = string.Empty;
 
-            while (all.Count >= 0 && _count > 0)
+            while (count > 0)
             {
-                --_count;
+                --count;
                 if (string.IsNullOrEmpty(text))
                 {
                     all.Remove(text);
